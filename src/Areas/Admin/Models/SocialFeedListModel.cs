@@ -1,0 +1,11 @@
+/*
+ * Paged grid result that wraps the social feed rows for the admin list.
+ */
+namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models
+{
+    using global::Nop.Web.Framework.Models;
+
+    public record SocialFeedListModel : BasePagedListModel<SocialFeedModel>
+    {
+    }
+}

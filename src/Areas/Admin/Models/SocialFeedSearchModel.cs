@@ -1,0 +1,11 @@
+/*
+ * Search model for the feed grid, carrying only the inherited paging parameters.
+ */
+namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models
+{
+    using global::Nop.Web.Framework.Models;
+
+    public record SocialFeedSearchModel : BaseSearchModel
+    {
+    }
+}

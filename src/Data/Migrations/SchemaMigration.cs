@@ -1,0 +1,32 @@
+/*
+ * Creates or updates the two plugin tables on Up and deletes both on Down, through helpers of the
+ * base migration class. The table names must match those in NameCompatibility, which maps the
+ * entities onto these tables.
+ */
+using FluentMigrator;
+using ObneRia.Nop.Framework.Migrations;
+using Nop.Data.Migrations;
+using ObneRia.Nop.Plugins.SocialFeed.Domain;
+
+namespace ObneRia.Nop.Plugins.SocialFeed.Data.Migrations
+{
+    [NopMigration("2020/04/29 09:00:00:0000000", "Social Feed base schema", MigrationProcessType.NoMatter)]
+    public class SchemaMigration: BasenorveRiaSchemaMigration
+    {
+        public SchemaMigration(IMigrationManager migrationManager)
+            :base(migrationManager)
+        {
+        }
+
+        public override void Up()
+        {
+            this.CreateOrUpdateTableIfExist<Domain.SocialFeed>("SS_SNF_SocialFeed");
+            this.CreateOrUpdateTableIfExist<SocialNetwork>("SS_SNF_SocialNetwork");
+        }
+
+        public override void Down()
+        {
+            DeleteTablesIfExist(new string[] {"SS_SNF_SocialFeed", "SS_SNF_SocialNetwork"});
+        }
+    }
+}

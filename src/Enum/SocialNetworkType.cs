@@ -1,0 +1,9 @@
+namespace ObneRia.Nop.Plugins.SocialFeed.Enum
+{
+    public enum SocialNetworkType
+    {
+        Facebook = 5,
+        Twitter = 10,
+        Instagram = 15
+    }
+}

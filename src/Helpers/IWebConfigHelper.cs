@@ -1,0 +1,9 @@
+namespace ObneRia.Nop.Plugins.SocialFeed.Helpers
+{
+    public interface IWebConfigHelper
+    {
+        void AddConfiguration();
+
+        void RemoveConfiguration();
+    }
+}
