@@ -42,6 +42,9 @@ namespace Nop.Data
         {
         }
 
+        public async System.Threading.Tasks.Task CreateTableIfMissingAsync<T>() where T : BaseEntity
+            => await this.CreateTableAsync<T>(tableOptions: TableOptions.CreateIfNotExists);
+
         public static new MappingSchema MappingSchema => _mappingSchema ??= BuildMappingSchema();
 
         private static MappingSchema BuildMappingSchema()
