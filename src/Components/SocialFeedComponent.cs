@@ -19,6 +19,7 @@ using ObneRia.Nop.Plugins.SocialFeed.Infrastructure;
 using ObneRia.Nop.Plugins.SocialFeed.Models;
 using ObneRia.Nop.Plugins.SocialFeed.ModelBuilders;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
+using Constants = ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Components
 {

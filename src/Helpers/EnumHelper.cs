@@ -10,7 +10,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Helpers
 {
     public static class EnumHelper
     {
-        public static string GetDescription(Enum enumeration)
+        public static string GetDescription(System.Enum enumeration)
         {
             // A combined flags value or an undefined number matches no single member name, so the
             // method falls back to ToString; a null argument throws at GetType.

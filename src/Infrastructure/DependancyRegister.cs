@@ -31,7 +31,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Infrastructure
             // Facebook here are the network settings types from Domain.SocialNetworkSettings.
             base.CreateMvcModelMap<Domain.SocialFeedSettings, SocialFeedSettingsModel>();
             base.CreateMvcModelMap<Domain.SocialNetworkSettings.Facebook, FacebookModel>();
-            base.CreateMvcModelMap<Twitter, TwitterModel>();
+            base.CreateMvcModelMap<Twitter, Areas.Admin.Models.SocialNetworkSettings.TwitterModel>();
             base.CreateMvcModelMap<Instagram, InstagramModel>();
             base.CreateMvcModelMap<Status, StatusModel>();
             base.CreateMvcModelMap<User, UserModel>();

@@ -11,9 +11,9 @@ using System.Threading.Tasks;
 using Nop.Services.Localization;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Models;
-using IFacebookModelBuilder = ObneRia.Nop.Plugins.SocialFeed.ModelBuilders.SocialNetworks.Facebook.IFacebookModelBuilder;
-using IInstagramModelBuilder = ObneRia.Nop.Plugins.SocialFeed.ModelBuilders.SocialNetworks.Instagram.IInstagramModelBuilder;
-using ITwitterModelBuilder = ObneRia.Nop.Plugins.SocialFeed.ModelBuilders.SocialNetworks.Twitter.ITwitterModelBuilder;
+using IFacebookModelBuilder = ObneRia.Nop.Plugins.SocialFeed.ModelBuilders.IFacebookModelBuilder;
+using IInstagramModelBuilder = ObneRia.Nop.Plugins.SocialFeed.ModelBuilders.IInstagramModelBuilder;
+using ITwitterModelBuilder = ObneRia.Nop.Plugins.SocialFeed.ModelBuilders.ITwitterModelBuilder;
 using ISocialNetworkService = ObneRia.Nop.Plugins.SocialFeed.Services.ISocialNetworkService;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders

@@ -362,7 +362,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
         #region Utilities
        
         [NonAction]
-        private async Task<SocialNetworkProfileInfo> GetTwitterUserProfileUrl(SocialNetwork socialNetwork)
+        private async Task<SocialNetworkProfileInfo> GetTwitterUserProfileUrl(Domain.SocialNetwork socialNetwork)
         {
             // The Twitter settings are read by the network's Id and handed whole to the Twitter
             // service, which produces both name and link.
@@ -370,7 +370,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             return await this._twitterService.GetTwitterUserProfileInfo(twitterSocialNetworkSettings);
         }
 
-        private async Task<SocialNetworkProfileInfo> GetFacebookProfileUrl(SocialNetwork socialNetwork)
+        private async Task<SocialNetworkProfileInfo> GetFacebookProfileUrl(Domain.SocialNetwork socialNetwork)
         {
             // Like Twitter, the Facebook service builds the whole profile info from the stored
             // settings.
@@ -379,7 +379,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             return await this._facebookService.GetProfileInfo(facebookSocialNetworkSettings);
         }
 
-        private async Task<SocialNetworkProfileInfo> GetInstagramUserProfileUrl(SocialNetwork socialNetwork)
+        private async Task<SocialNetworkProfileInfo> GetInstagramUserProfileUrl(Domain.SocialNetwork socialNetwork)
         {
             var instagramSocialNetworkSettings = await this._socialNetworkService.GetSocialNetworkSettingsAsync<Instagram>(socialNetwork.Id);
             // Unlike the other two, only the user comes from the service, and the link is built

@@ -1,7 +1,7 @@
 /*
  * Converts between stored settings records and their admin form models in both directions, with
  * one ToModel and ToEntity pair per type: the general feed settings and the Facebook, Twitter and
- * Instagram network settings. Each method only calls AutoMapperConfiguration7Spikes.MapTo with
+ * Instagram network settings. Each method only calls AutoMapperConfigurationnorveRia.MapTo with
  * explicit source and destination types, so which fields get copied is set by that mapping
  * configuration, not here.
  */
@@ -19,12 +19,12 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Extensions
     {
         public static SocialFeedSettingsModel ToModel(this SocialFeedSettings socialFeedSettings)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<SocialFeedSettings, SocialFeedSettingsModel>(socialFeedSettings);
+            return AutoMapperConfigurationnorveRia.MapTo<SocialFeedSettings, SocialFeedSettingsModel>(socialFeedSettings);
         }
 
         public static SocialFeedSettings ToEntity(this SocialFeedSettingsModel socialFeedSettingsModel)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<SocialFeedSettingsModel, SocialFeedSettings>(socialFeedSettingsModel);
+            return AutoMapperConfigurationnorveRia.MapTo<SocialFeedSettingsModel, SocialFeedSettings>(socialFeedSettingsModel);
         }
 
 
@@ -35,31 +35,31 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Extensions
         /// </summary>
         public static FacebookModel ToModel(this Facebook facebookSettings)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<Facebook, FacebookModel>(facebookSettings);
+            return AutoMapperConfigurationnorveRia.MapTo<Facebook, FacebookModel>(facebookSettings);
         }
 
         public static Facebook ToEntity(this FacebookModel facebookSettingsModel)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<FacebookModel, Facebook>(facebookSettingsModel);
+            return AutoMapperConfigurationnorveRia.MapTo<FacebookModel, Facebook>(facebookSettingsModel);
         }
 
 
 
         public static TwitterModel ToModel(this Twitter twitterSettings)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<Twitter, TwitterModel>(twitterSettings);
+            return AutoMapperConfigurationnorveRia.MapTo<Twitter, TwitterModel>(twitterSettings);
         }
 
         public static Twitter ToEntity(this TwitterModel twitterSettingsModel)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<TwitterModel, Twitter>(twitterSettingsModel);
+            return AutoMapperConfigurationnorveRia.MapTo<TwitterModel, Twitter>(twitterSettingsModel);
         }
 
 
 
         public static InstagramModel ToModel(this Instagram instagramSettings)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<Instagram, InstagramModel>(instagramSettings);
+            return AutoMapperConfigurationnorveRia.MapTo<Instagram, InstagramModel>(instagramSettings);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Extensions
         /// </summary>
         public static Instagram ToEntity(this InstagramModel instagramSettingsModel)
         {
-            return AutoMapperConfiguration7Spikes.MapTo<InstagramModel, Instagram>(instagramSettingsModel);
+            return AutoMapperConfigurationnorveRia.MapTo<InstagramModel, Instagram>(instagramSettingsModel);
         }
     }
 }

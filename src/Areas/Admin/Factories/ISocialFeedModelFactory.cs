@@ -4,7 +4,6 @@ using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
-using ObneRia.Nop.Plugins.SocialFeed.Utils;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

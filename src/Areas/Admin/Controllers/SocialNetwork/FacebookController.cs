@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 using ObneRia.Nop.EntitySettings.Services.EntitySettings;
-using ObneRia.Nop.Framework.Areas.Admin.Controllers.Base;
+using ObneRia.Nop.Framework.Areas.Admin.Controllers;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
