@@ -120,11 +120,20 @@ namespace StoreHost
     /// <summary>The admin menu: the root node filled by the installed plug-ins.</summary>
     public class AdminMenuViewComponent : ViewComponent
     {
-        public async Task<IViewComponentResult> InvokeAsync([FromServices] IEnumerable<IPlugin> plugins, [FromServices] IRepository<Setting> settings)
+        private readonly IEnumerable<IPlugin> _plugins;
+        private readonly IRepository<Setting> _settings;
+
+        public AdminMenuViewComponent(IEnumerable<IPlugin> plugins, IRepository<Setting> settings)
+        {
+            _plugins = plugins;
+            _settings = settings;
+        }
+
+        public async Task<IViewComponentResult> InvokeAsync()
         {
             var root = new SiteMapNode { Title = "Admin" };
-            var installed = await InstalledPlugins.GetAsync(settings);
-            foreach (var plugin in plugins.OfType<IAdminMenuPlugin>().Where(p => installed.Contains(p.SystemName)))
+            var installed = await InstalledPlugins.GetAsync(_settings);
+            foreach (var plugin in _plugins.OfType<IAdminMenuPlugin>().Where(p => installed.Contains(p.SystemName)))
                 await plugin.ManageSiteMapAsync(root);
             return View(root);
         }
