@@ -9,7 +9,9 @@ using Nop.Core.Domain.Cms;
 using Nop.Core.Domain.Configuration;
 using Nop.Core.Domain.Localization;
 using Nop.Core.Domain.Stores;
+using Microsoft.Extensions.Configuration;
 using Nop.Data;
+using Nop.Data.Migrations;
 using Nop.Services.Configuration;
 using Nop.Services.Plugins;
 using Nop.Web.Framework.Infrastructure;
@@ -78,11 +80,13 @@ namespace StoreHost
     {
         private readonly IEnumerable<IPlugin> _plugins;
         private readonly IRepository<Setting> _settings;
+        private readonly string _connectionString;
 
-        public AdminController(IEnumerable<IPlugin> plugins, IRepository<Setting> settings)
+        public AdminController(IEnumerable<IPlugin> plugins, IRepository<Setting> settings, IConfiguration configuration)
         {
             _plugins = plugins;
             _settings = settings;
+            _connectionString = configuration.GetConnectionString("Default");
         }
 
         public async Task<IActionResult> Index()
@@ -97,7 +101,9 @@ namespace StoreHost
             var installed = await InstalledPlugins.GetAsync(_settings);
             if (!installed.Contains(systemName))
             {
-                await _plugins.First(p => p.SystemName == systemName).InstallAsync();
+                var plugin = _plugins.First(p => p.SystemName == systemName);
+                MigrationManager.ApplyUpMigrations(plugin.GetType().Assembly, _connectionString);
+                await plugin.InstallAsync();
                 installed.Add(systemName);
                 await InstalledPlugins.SetAsync(_settings, installed);
             }
@@ -110,7 +116,9 @@ namespace StoreHost
             var installed = await InstalledPlugins.GetAsync(_settings);
             if (installed.Remove(systemName))
             {
-                await _plugins.First(p => p.SystemName == systemName).UninstallAsync();
+                var plugin = _plugins.First(p => p.SystemName == systemName);
+                await plugin.UninstallAsync();
+                MigrationManager.ApplyDownMigrations(plugin.GetType().Assembly, _connectionString);
                 await InstalledPlugins.SetAsync(_settings, installed);
             }
             return RedirectToAction(nameof(Index));
