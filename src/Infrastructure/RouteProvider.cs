@@ -33,7 +33,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Infrastructure
             routes.MapControllerRoute(
                 "SocialFeedAuthCode",
                 languageRegexPattern + "Facebook/Authenticate/",
-                new { controller = "Facebook", action = "AuthCodeProvided" }
+                new { controller = "Facebook", action = "AuthCodeProvided", area = "Admin" }
             );
 
             routes.MapControllerRoute(

@@ -33,7 +33,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
             var selectedProfile = instagramSettings.TestAccess ? "me" : instagramSettings.UserId;
             // The profile, the field list and the access token all go into the query string. For
             // example, with TestAccess on, the path segment is "me".
-            var requestUrl = string.Format(pattern, selectedProfile, fieldsToReceive, instagramSettings.AccessToken);
+            var requestUrl = SocialApiClients.SocialApi.Resolve(string.Format(pattern, selectedProfile, fieldsToReceive, instagramSettings.AccessToken));
 
             var requestMessage = new HttpRequestMessage(HttpMethod.Get, requestUrl);
             var response = await requester.SendAsync(requestMessage);

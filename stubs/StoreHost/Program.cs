@@ -41,7 +41,7 @@ if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SOCIAL_API_BASE_ADD
 var connectionString = builder.Configuration.GetConnectionString("Default");
 var services = builder.Services;
 
-services.AddControllersWithViews().AddRazorRuntimeCompilation();
+services.AddControllersWithViews(o => o.SuppressAsyncSuffixInActionNames = false).AddRazorRuntimeCompilation();
 services.Configure<MvcRazorRuntimeCompilationOptions>(o => o.FileProviders.Add(new PhysicalFileProvider(AppContext.BaseDirectory)));
 services.AddDistributedMemoryCache().AddSession().AddHttpContextAccessor();
 services.AddFluentValidationAutoValidation();

@@ -79,6 +79,12 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
         [ParameterBasedOnFormName("save-continue", "continueEditing")]
         public async Task<ActionResult> Create(SocialNetworkModel model, bool continueEditing)
         {
+            if (!ModelState.IsValid)
+            {
+                await _socialFeedModelFactory.BuildAvailableSocialNetworksCollectionAsync(model);
+                return View("Create", model);
+            }
+
             // Parsing ignores case, so "instagram" matches Instagram. An unparsable type redirects
             // to List without saving anything or showing a notification.
             if (System.Enum.TryParse(model.Type, true, out SocialNetworkType type))

@@ -56,8 +56,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Factories
 
         /// <summary>
         /// Appends to model.AvailableSocialNetworks rather than replacing it: first a selected
-        /// placeholder whose text and value are the same localized string, then Instagram as the
-        /// only type offered.
+        /// placeholder whose text and value are the same localized string, then each network type.
         /// </summary>
         public async Task BuildAvailableSocialNetworksCollectionAsync(SocialNetworkModel model)
         {
@@ -68,8 +67,8 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Factories
                 Selected = true
             });
 
-            var instagramSocialNetworkTypeName = SocialNetworkType.Instagram.ToString();
-            model.AvailableSocialNetworks.Add(new SelectListItem { Text = instagramSocialNetworkTypeName, Value = instagramSocialNetworkTypeName });
+            foreach (var socialNetworkTypeName in System.Enum.GetNames(typeof(SocialNetworkType)))
+                model.AvailableSocialNetworks.Add(new SelectListItem { Text = socialNetworkTypeName, Value = socialNetworkTypeName });
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
     {
         private readonly Dictionary<SocialNetworkType, string> AccessTokenPathsForSocialNetworks = new Dictionary<SocialNetworkType, string>
         {
-            { SocialNetworkType.Facebook, "https://graph.facebook.com/oauth/access_token" }
+            { SocialNetworkType.Facebook, SocialApiClients.SocialApi.Resolve("https://graph.facebook.com/oauth/access_token") }
         };
 
         private readonly ISocialNetworkService _socialNetworkService;

@@ -46,7 +46,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                 clientId,
                 instagramRedirectUrl);
 
-            return Redirect(url);
+            return Redirect(SocialApiClients.SocialApi.Resolve(url));
         }
 
         public async Task<ActionResult> OAuth(string code)
@@ -69,7 +69,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 
                 var client = new HttpClient();
 
-                var request = new HttpRequestMessage(HttpMethod.Post, "https://api.instagram.com/oauth/access_token");
+                var request = new HttpRequestMessage(HttpMethod.Post, SocialApiClients.SocialApi.Resolve("https://api.instagram.com/oauth/access_token"));
                 var collection = new List<KeyValuePair<string, string>>();
 
                 collection.Add(new KeyValuePair<string, string>("client_id", instagramSettings.ClientId));
@@ -85,7 +85,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var requestLongLivedToken = new HttpRequestMessage(HttpMethod.Get, "https://graph.instagram.com/access_token?" + "grant_type=ig_exchange_token&client_secret=" + instagramSettings.ClientSecret + "&access_token=" + content.access_token);
+                    var requestLongLivedToken = new HttpRequestMessage(HttpMethod.Get, SocialApiClients.SocialApi.Resolve("https://graph.instagram.com/access_token?" + "grant_type=ig_exchange_token&client_secret=" + instagramSettings.ClientSecret + "&access_token=" + content.access_token));
                     var responseLongLivedToken = await client.SendAsync(requestLongLivedToken);
                     var contentLongLivedTokenJson = await responseLongLivedToken.Content.ReadAsStringAsync();
                     var contentLongLivedToken = JsonConvert.DeserializeObject<InstagramAuthLongLivedResultModel>(contentLongLivedTokenJson);
