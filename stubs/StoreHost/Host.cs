@@ -12,7 +12,10 @@ using Nop.Core.Domain.Stores;
 using Microsoft.Extensions.Configuration;
 using Nop.Data;
 using Nop.Data.Migrations;
+using Nop.Core;
+using Nop.Services.Common;
 using Nop.Services.Configuration;
+using Nop.Web.Framework;
 using Nop.Services.Plugins;
 using Nop.Web.Framework.Infrastructure;
 using Nop.Web.Framework.Menu;
@@ -108,6 +111,14 @@ namespace StoreHost
                 await InstalledPlugins.SetAsync(_settings, installed);
             }
             return RedirectToAction(nameof(Index));
+        }
+
+        [HttpPost]
+        public async Task<IActionResult> ChangeStoreScope(int storeId, string returnUrl, [FromServices] IGenericAttributeService attributes,
+            [FromServices] IWorkContext workContext)
+        {
+            await attributes.SaveAttributeAsync(await workContext.GetCurrentCustomerAsync(), WebStoreContext.StoreScopeAttribute, storeId);
+            return LocalRedirect(returnUrl);
         }
 
         [HttpPost]
