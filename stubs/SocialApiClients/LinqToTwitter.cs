@@ -229,7 +229,9 @@ namespace LinqToTwitter
             var items = _context.Fetch(_itemType, collector.Conditions);
             var source = Queryable.AsQueryable(items);
             var rewritten = new RootReplacer(source).Visit(expression);
-            return (TResult)source.Provider.Execute(rewritten);
+            return typeof(IQueryable).IsAssignableFrom(rewritten.Type)
+                ? (TResult)(object)source.Provider.CreateQuery(rewritten)
+                : (TResult)source.Provider.Execute(rewritten);
         }
 
         private class ConditionCollector : ExpressionVisitor
