@@ -1,0 +1,198 @@
+// Job tests: the stand-in social API server and the stand-in store host are started as processes
+// (on ports of their own, against the database stubs/db-setup makes), the plug-in is installed
+// from the plug-ins page, and each job is run with the requests a browser makes.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace SocialFeed.Tests
+{
+    public sealed class StoreFixture : IDisposable
+    {
+        public const string Host = "http://127.0.0.1:5180";
+        private const string Api = "http://127.0.0.1:5181";
+        private readonly List<Process> _processes = new List<Process>();
+
+        public StoreFixture()
+        {
+            var root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "SocialFeed.sln")))
+                root = Path.GetDirectoryName(root);
+            Start(Path.Combine(root, "stubs/SocialApiServer/bin/Debug/net10.0/SocialApiServer.dll"), Api);
+            Start(Path.Combine(root, "stubs/StoreHost/bin/Debug/net10.0/StoreHost.dll"), Host);
+            Client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Host) };
+            for (var attempt = 0; ; attempt++)
+            {
+                try { Client.GetAsync("/").Result.EnsureSuccessStatusCode(); break; }
+                catch when (attempt < 60) { Thread.Sleep(500); }
+            }
+            Post("/Admin/Admin/Uninstall", ("systemName", "ObneRia.Nop.Plugins.SocialFeed")).Wait();
+            Post("/Admin/Admin/Install", ("systemName", "ObneRia.Nop.Plugins.SocialFeed")).Wait();
+            Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialPage", "true"),
+                ("HeaderMenuIntegration", "header_menu_before")).Wait();
+        }
+
+        public HttpClient Client { get; }
+
+        private void Start(string dll, string url)
+        {
+            var start = new ProcessStartInfo("dotnet", $"\"{dll}\" --urls={url}") { UseShellExecute = false, RedirectStandardOutput = true };
+            start.Environment["SOCIAL_API_BASE_ADDRESS"] = Api;
+            var process = Process.Start(start);
+            process.BeginOutputReadLine();
+            _processes.Add(process);
+        }
+
+        public async Task<string> Get(string path) => await (await Client.GetAsync(path)).Content.ReadAsStringAsync();
+
+        public async Task<HttpResponseMessage> Post(string path, params (string Name, string Value)[] form)
+            => await Client.PostAsync(path, new FormUrlEncodedContent(form.Select(f => new KeyValuePair<string, string>(f.Name, f.Value))));
+
+        /// <summary>Creates a network of the type with its client id and secret; returns its id.</summary>
+        public async Task<int> CreateNetwork(string type, string clientId, string clientSecret, params (string Name, string Value)[] more)
+        {
+            var response = await Post("/Admin/SocialNetworkAdmin/Create", new[] { ("Name", type + " " + Guid.NewGuid().ToString("N")[..6]), ("Type", type),
+                ($"SettingModels.{type}Model.ClientId", clientId), ($"SettingModels.{type}Model.ClientSecret", clientSecret), ("save-continue", "") }.Concat(more).ToArray());
+            return int.Parse(response.RequestMessage.RequestUri.Segments.Last());
+        }
+
+        /// <summary>Follows the network's Authorize link from its Edit page, as the admin's click does.</summary>
+        public async Task<string> Authorize(int networkId)
+        {
+            var edit = await Get($"/Admin/SocialNetworkAdmin/Edit/{networkId}");
+            var link = WebUtility.HtmlDecode(Regex.Match(edit, "class=\"authorize\" target=\"_blank\" href=\"([^\"]*)\"").Groups[1].Value);
+            return await Get(link);
+        }
+
+        /// <summary>Creates a published feed on the network for the main store, shown in the zone; returns its id.</summary>
+        public async Task<int> CreateFeed(int networkId, string title, string zone, int posts = 5)
+        {
+            var response = await Post("/Admin/SocialFeedAdmin/Create", ("Name", title), ("Title", title), ("NumberOfPosts", posts.ToString()),
+                ("Published", "true"), ("StoreId", "1"), ("SocialNetworkId", networkId.ToString()), ("save", ""));
+            var feedId = int.Parse(response.RequestMessage.RequestUri.Segments.Last());
+            await Post("/Admin/EntityWidgetMappingAdmin/Add", ("EntityType", "SocialFeed"), ("EntityId", feedId.ToString()),
+                ("WidgetZone", zone), ("DisplayOrder", "0"), ("returnUrl", "/"));
+            return feedId;
+        }
+
+        public void Dispose()
+        {
+            foreach (var process in _processes)
+                process.Kill(true);
+        }
+    }
+
+    [CollectionDefinition("store")]
+    public class StoreCollection : ICollectionFixture<StoreFixture>
+    {
+    }
+
+    [Collection("store")]
+    public class StoreJobTests
+    {
+        private readonly StoreFixture _store;
+
+        public StoreJobTests(StoreFixture store) => _store = store;
+
+        [Fact]
+        public async Task InstallShowsMenuAndConfigurePage()
+        {
+            var admin = await _store.Get("/Admin");
+            Assert.Contains("Social networks", admin);
+            Assert.Contains("Social feeds", admin);
+            Assert.Contains("/Admin/SocialFeedSettingsAdmin/Settings", admin);
+            Assert.Contains("Enable social feed", await _store.Get("/Admin/SocialFeedSettingsAdmin/Settings"));
+        }
+
+        [Fact]
+        public async Task SettingsOverrideOnlyTheChosenStore()
+        {
+            await _store.Post("/Admin/Admin/ChangeStoreScope", ("storeId", "2"), ("returnUrl", "/"));
+            var saved = await _store.Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialFeed_OverrideForStore", "true"),
+                ("EnableSocialPage", "false"), ("EnableSocialPage_OverrideForStore", "true"), ("HeaderMenuIntegration", "header_menu_before"));
+            var storeTwo = await saved.Content.ReadAsStringAsync();
+            await _store.Post("/Admin/Admin/ChangeStoreScope", ("storeId", "0"), ("returnUrl", "/"));
+            var allStores = await _store.Get("/Admin/SocialFeedSettingsAdmin/Settings");
+
+            Assert.Matches("checked=\"checked\"[^>]*id=\"EnableSocialPage_OverrideForStore\"", storeTwo);
+            Assert.DoesNotMatch("checked=\"checked\"[^>]*id=\"EnableSocialPage\"", storeTwo);
+            Assert.Matches("checked=\"checked\"[^>]*id=\"EnableSocialPage\"", allStores);
+        }
+
+        [Fact]
+        public async Task NetworkFormRejectsEmptyNameAndListsCreatedNetwork()
+        {
+            var refused = await (await _store.Post("/Admin/SocialNetworkAdmin/Create", ("Name", ""), ("Type", "Twitter"), ("save", ""))).Content.ReadAsStringAsync();
+            var id = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            var list = await (await _store.Post("/Admin/SocialNetworkAdmin/List", ("Page", "1"), ("PageSize", "100"))).Content.ReadAsStringAsync();
+
+            Assert.Contains("Name is required.", refused);
+            Assert.Contains($"\"id\":{id}", list);
+        }
+
+        [Fact]
+        public async Task TwitterFeedShowsInWidgetAndOnSocialPageNewestFirst()
+        {
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await _store.Authorize(network);
+            await _store.CreateFeed(network, "Tweets", "home_page_top", posts: 2);
+
+            var home = await _store.Get("/");
+            var page = await _store.Get("/SocialPage");
+
+            Assert.Contains("Gift cards are back", home);
+            Assert.Contains("Free shipping this week", home);
+            Assert.Contains("/SocialPage", home);
+            Assert.True(page.IndexOf("Gift cards are back") < page.IndexOf("Free shipping this week"));
+        }
+
+        [Fact]
+        public async Task FacebookSignInRefusesWrongSecretThenSavesTokenForProfileLink()
+        {
+            var wrong = await _store.CreateNetwork("Facebook", "fb-app", "not-the-secret");
+            var right = await _store.CreateNetwork("Facebook", "fb-app", "fb-secret",
+                ("SettingModels.FacebookModel.PostSource", "10"), ("SettingModels.FacebookModel.PageName", "coffeecorner"));
+
+            Assert.Contains("An error occurred while authorizing", await _store.Authorize(wrong));
+            Assert.Contains("The social network has been authorized.", await _store.Authorize(right));
+            Assert.Contains("https://www.facebook.com/coffeecorner", await _store.Get($"/Admin/SocialFeedAdmin/GetSocialNetworkProfileLink?socialNetworkId={right}"));
+        }
+
+        [Fact]
+        public async Task InstagramSignInRefusesWrongSecretThenReadsMedia()
+        {
+            var wrong = await _store.CreateNetwork("Instagram", "ig-app", "not-the-secret");
+            var right = await _store.CreateNetwork("Instagram", "ig-app", "ig-secret");
+
+            Assert.Contains("Invalid client secret", await _store.Authorize(wrong));
+            Assert.Contains("Authorized", await _store.Authorize(right));
+            Assert.Contains("store.owner", await _store.Get($"/Admin/SocialFeedAdmin/GetSocialNetworkProfileLink?socialNetworkId={right}"));
+            await _store.CreateFeed(right, "Pictures", "home_page_bottom");
+            Assert.Contains("https://www.instagram.com/p/A1/", await _store.Get("/"));
+        }
+
+        [Fact]
+        public async Task EditingFeedShowsAtOnce()
+        {
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await _store.Authorize(network);
+            var feed = await _store.CreateFeed(network, "Before edit", "home_page_bottom");
+            Assert.Contains("Before edit", await _store.Get("/"));
+
+            await _store.Post("/Admin/SocialFeedAdmin/Edit", ("Id", feed.ToString()), ("Name", "After edit"), ("Title", "After edit"),
+                ("NumberOfPosts", "5"), ("Published", "true"), ("StoreId", "1"), ("SocialNetworkId", network.ToString()), ("save", ""));
+
+            var home = await _store.Get("/");
+            Assert.Contains("After edit", home);
+            Assert.DoesNotContain("Before edit", home);
+        }
+    }
+}
