@@ -180,6 +180,18 @@ namespace SocialFeed.Tests
         }
 
         [Fact]
+        public async Task SocialPageSwitchedOffRedirectsHome()
+        {
+            await _store.Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialPage", "false"),
+                ("HeaderMenuIntegration", "header_menu_before"));
+            var response = await _store.Client.GetAsync("/SocialPage");
+            await _store.Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialPage", "true"),
+                ("HeaderMenuIntegration", "header_menu_before"));
+
+            Assert.Equal("/", response.RequestMessage.RequestUri.AbsolutePath);
+        }
+
+        [Fact]
         public async Task EditingFeedShowsAtOnce()
         {
             var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
