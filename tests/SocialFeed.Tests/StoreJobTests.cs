@@ -155,6 +155,14 @@ namespace SocialFeed.Tests
         }
 
         [Fact]
+        public async Task TwitterSignInRefusesWrongSecret()
+        {
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "not-the-secret");
+
+            Assert.Contains("Could not authenticate you.", await _store.Authorize(network));
+        }
+
+        [Fact]
         public async Task FacebookSignInRefusesWrongSecretThenSavesTokenForProfileLink()
         {
             var wrong = await _store.CreateNetwork("Facebook", "fb-app", "not-the-secret");
