@@ -65,3 +65,25 @@ namespace SocialFeed.Tests
         public Task DeleteLocaleResourcesAsync(IList<string> resourceNames, int? languageId = null) => Task.CompletedTask;
     }
 }
+
+namespace SocialFeed.Tests
+{
+    public class FakeFacebookService : IFacebookService
+    {
+        public ObneRia.Nop.Plugins.SocialFeed.DTOs.Facebook.FeedWrapper Posts;
+
+        public Task<ObneRia.Nop.Plugins.SocialFeed.DTOs.Facebook.FeedWrapper> GetPosts(int feedsCount, ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings.Facebook facebookSettings) =>
+            Posts == null ? throw new InvalidOperationException("refused") : Task.FromResult(Posts);
+
+        public Task<SocialNetworkProfileInfo> GetProfileInfo(ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings.Facebook facebookSettings) => throw new NotImplementedException();
+    }
+
+    public class FakeInstagramService : IInstagramService
+    {
+        public ObneRia.Nop.Plugins.SocialFeed.Models.InstagramMediaModel Media;
+
+        public Task<ObneRia.Nop.Plugins.SocialFeed.Models.InstagramMediaModel> GetFeed(int socialNetworkId, Instagram instagramSettings) => Task.FromResult(Media);
+
+        public Task<InstaSharp.Models.User> GetUser(Instagram instagramSettings) => throw new NotImplementedException();
+    }
+}
