@@ -74,6 +74,8 @@ namespace LinqToTwitter
         {
             return Task.Run<ActionResult>(() =>
             {
+                // A new sign-in asks for its request token without the tokens of an earlier one.
+                CredentialStore.OAuthToken = CredentialStore.OAuthTokenSecret = null;
                 var response = OAuth.Send(HttpMethod.Post, "https://api.twitter.com/oauth/request_token", CredentialStore,
                     ("oauth_callback", callback.ToString()));
                 CredentialStore.OAuthToken = (string)response["oauth_token"];

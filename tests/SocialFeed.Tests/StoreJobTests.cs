@@ -102,6 +102,12 @@ namespace SocialFeed.Tests
 
         public StoreJobTests(StoreFixture store) => _store = store;
 
+        /// <summary>The home page's markup for one widget zone.</summary>
+        private static string Zone(string home, string zone) =>
+            home.Split("<div class=\"widget-zone\" ").Single(part => part.StartsWith($"data-zone=\"{zone}\""));
+
+        private static int Count(string html, string text) => Regex.Matches(html, Regex.Escape(text)).Count;
+
         [Fact]
         public async Task InstallShowsMenuAndConfigurePage()
         {
@@ -148,10 +154,48 @@ namespace SocialFeed.Tests
             var home = await _store.Get("/");
             var page = await _store.Get("/SocialPage");
 
-            Assert.Contains("Gift cards are back", home);
-            Assert.Contains("Free shipping this week", home);
-            Assert.Contains("/SocialPage", home);
+            Assert.Contains("Gift cards are back", Zone(home, "home_page_top"));
+            Assert.Contains("Free shipping this week", Zone(home, "home_page_top"));
+            Assert.DoesNotContain("Hello from our new store!", Zone(home, "home_page_top"));
+            Assert.Contains("/SocialPage", Zone(home, "header_menu_before"));
+            Assert.Contains("/SocialPage", Zone(home, "mob_header_menu_before"));
+            Assert.DoesNotContain("/SocialPage", Zone(home, "header_menu_after"));
             Assert.True(page.IndexOf("Gift cards are back") < page.IndexOf("Free shipping this week"));
+        }
+
+        [Fact]
+        public async Task SocialPageShowsEachNetworkOnceWithItsLargestFeed()
+        {
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await _store.Authorize(network);
+            var before = await _store.Get("/SocialPage");
+            await _store.CreateFeed(network, "One tweet", "home_page_bottom", posts: 1);
+            await _store.CreateFeed(network, "Two tweets", "home_page_bottom", posts: 2);
+
+            var after = await _store.Get("/SocialPage");
+
+            Assert.Equal(Count(before, "Gift cards are back") + 1, Count(after, "Gift cards are back"));
+            Assert.Equal(Count(before, "Free shipping this week") + 1, Count(after, "Free shipping this week"));
+            Assert.Equal(Count(before, "Hello from our new store!"), Count(after, "Hello from our new store!"));
+        }
+
+        [Fact]
+        public async Task RemovingWidgetZoneOrNetworkHidesFeedAtOnce()
+        {
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await _store.Authorize(network);
+            var unmapped = await _store.CreateFeed(network, "Zone removed", "home_page_bottom");
+            await _store.CreateFeed(network, "Network removed", "home_page_bottom");
+            Assert.Contains("Zone removed", await _store.Get("/"));
+
+            var edit = await _store.Get($"/Admin/SocialFeedAdmin/Edit/{unmapped}");
+            await _store.Post("/Admin/EntityWidgetMappingAdmin/Delete", ("id", Regex.Match(edit, "name=\"id\" value=\"(\\d+)\"").Groups[1].Value), ("returnUrl", "/"));
+            var home = await _store.Get("/");
+            await _store.Post("/Admin/SocialNetworkAdmin/Delete", ("id", network.ToString()));
+
+            Assert.DoesNotContain("Zone removed", home);
+            Assert.Contains("Network removed", home);
+            Assert.DoesNotContain("Network removed", await _store.Get("/"));
         }
 
         [Fact]
