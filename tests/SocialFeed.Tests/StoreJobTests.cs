@@ -207,7 +207,7 @@ namespace SocialFeed.Tests
         }
 
         [Fact]
-        public async Task FacebookSignInRefusesWrongSecretThenSavesTokenForProfileLink()
+        public async Task FacebookSignInRefusesWrongSecretThenShowsPageProfileAndPosts()
         {
             var wrong = await _store.CreateNetwork("Facebook", "fb-app", "not-the-secret");
             var right = await _store.CreateNetwork("Facebook", "fb-app", "fb-secret",
@@ -216,6 +216,8 @@ namespace SocialFeed.Tests
             Assert.Contains("An error occurred while authorizing", await _store.Authorize(wrong));
             Assert.Contains("The social network has been authorized.", await _store.Authorize(right));
             Assert.Contains("https://www.facebook.com/coffeecorner", await _store.Get($"/Admin/SocialFeedAdmin/GetSocialNetworkProfileLink?socialNetworkId={right}"));
+            await _store.CreateFeed(right, "Page posts", "home_page_bottom");
+            Assert.Contains("New roast in: Ethiopian Yirgacheffe <a href='https://facebook.com/hashtag/coffee'>#coffee</a>", await _store.Get("/"));
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
+using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Validators;
+using ObneRia.Nop.Plugins.SocialFeed.Enum.Instagram;
 using Xunit;
 
 namespace SocialFeed.Tests
@@ -27,6 +29,22 @@ namespace SocialFeed.Tests
             var result = new SocialFeedValidator(new FakeLocalizationService()).Validate(new SocialFeedModel { NumberOfPosts = "5" });
 
             Assert.Contains(result.Errors, e => e.ErrorMessage == "ObneRia.Plugins.SocialFeed.Admin.SocialFeed.Fields.Name.IsRequired");
+        }
+    
+        [Theory]
+        [InlineData(InstagramImageType.User, null, false, null, true)]
+        [InlineData(InstagramImageType.Tagged, null, false, null, false)]
+        [InlineData(InstagramImageType.Tagged, "sale", true, " ", false)]
+        [InlineData(InstagramImageType.Tagged, "sale", true, "token", true)]
+        public void Instagram_asks_for_an_id_except_for_user_images_and_a_token_when_testing(
+            InstagramImageType type, string id, bool testAccess, string token, bool valid)
+        {
+            var result = new InstagramSettingsValidator(new FakeLocalizationService()).Validate(new InstagramModel
+            {
+                ClientId = "ig-app", ClientSecret = "ig-secret", ImageType = type, IdToSpecifyTheImageType = id, TestAccess = testAccess, AccessToken = token
+            });
+
+            Assert.Equal(valid, result.IsValid);
         }
     }
 }
