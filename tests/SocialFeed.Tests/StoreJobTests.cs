@@ -36,9 +36,12 @@ namespace SocialFeed.Tests
             }
             Post("/Admin/Admin/Uninstall", ("systemName", "ObneRia.Nop.Plugins.SocialFeed")).Wait();
             Post("/Admin/Admin/Install", ("systemName", "ObneRia.Nop.Plugins.SocialFeed")).Wait();
-            Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialPage", "true"),
-                ("HeaderMenuIntegration", "header_menu_before")).Wait();
+            SwitchOn(true).Wait();
         }
+
+        /// <summary>Saves the settings for all stores: the feed on, the social page on or off, the link before the header menu.</summary>
+        public Task<HttpResponseMessage> SwitchOn(bool socialPage, bool socialFeed = true) => Post("/Admin/SocialFeedSettingsAdmin/Settings",
+            ("EnableSocialFeed", socialFeed.ToString()), ("EnableSocialPage", socialPage.ToString()), ("HeaderMenuIntegration", "header_menu_before"));
 
         public HttpClient Client { get; }
 
@@ -109,8 +112,13 @@ namespace SocialFeed.Tests
         private static int Count(string html, string text) => Regex.Matches(html, Regex.Escape(text)).Count;
 
         [Fact]
-        public async Task InstallShowsMenuAndConfigurePage()
+        public async Task UninstallRemovesMenuAndInstallShowsMenuAndConfigurePage()
         {
+            await _store.Post("/Admin/Admin/Uninstall", ("systemName", "ObneRia.Nop.Plugins.SocialFeed"));
+            Assert.DoesNotContain("Social feeds", await _store.Get("/Admin"));
+            await _store.Post("/Admin/Admin/Install", ("systemName", "ObneRia.Nop.Plugins.SocialFeed"));
+            await _store.SwitchOn(true);
+
             var admin = await _store.Get("/Admin");
             Assert.Contains("Social networks", admin);
             Assert.Contains("Social feeds", admin);
@@ -153,6 +161,8 @@ namespace SocialFeed.Tests
 
             var home = await _store.Get("/");
             var page = await _store.Get("/SocialPage");
+
+            Assert.Contains("https://twitter.com/storeowner", await _store.Get($"/Admin/SocialFeedAdmin/GetSocialNetworkProfileLink?socialNetworkId={network}"));
 
             Assert.Contains("Gift cards are back", Zone(home, "home_page_top"));
             Assert.Contains("Free shipping this week", Zone(home, "home_page_top"));
@@ -228,21 +238,46 @@ namespace SocialFeed.Tests
 
             Assert.Contains("Invalid client secret", await _store.Authorize(wrong));
             Assert.Contains("Authorized", await _store.Authorize(right));
+            Assert.Equal(HttpStatusCode.OK, (await _store.Client.GetAsync("/Instagram/Deauthorize")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await _store.Client.GetAsync("/Instagram/Delete")).StatusCode);
             Assert.Contains("store.owner", await _store.Get($"/Admin/SocialFeedAdmin/GetSocialNetworkProfileLink?socialNetworkId={right}"));
             await _store.CreateFeed(right, "Pictures", "home_page_bottom");
             Assert.Contains("https://www.instagram.com/p/A1/", await _store.Get("/"));
         }
 
         [Fact]
-        public async Task SocialPageSwitchedOffRedirectsHome()
+        public async Task SwitchingOffThePageRedirectsItHomeAndSwitchingOffTheFeedHidesWidgets()
         {
-            await _store.Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialPage", "false"),
-                ("HeaderMenuIntegration", "header_menu_before"));
-            var response = await _store.Client.GetAsync("/SocialPage");
-            await _store.Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialPage", "true"),
-                ("HeaderMenuIntegration", "header_menu_before"));
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await _store.Authorize(network);
+            await _store.CreateFeed(network, "Switched feed", "home_page_bottom");
+            await _store.SwitchOn(false);
+            var pageOff = await _store.Client.GetAsync("/SocialPage");
+            await _store.SwitchOn(true, socialFeed: false);
+            var feedOff = await _store.Client.GetAsync("/SocialPage");
+            var home = await _store.Get("/");
+            await _store.SwitchOn(true);
 
-            Assert.Equal("/", response.RequestMessage.RequestUri.AbsolutePath);
+            Assert.Equal("/", pageOff.RequestMessage.RequestUri.AbsolutePath);
+            Assert.Equal("/", feedOff.RequestMessage.RequestUri.AbsolutePath);
+            Assert.DoesNotContain("Switched feed", home);
+            Assert.DoesNotContain("/SocialPage", home);
+            Assert.Contains("Switched feed", await _store.Get("/"));
+        }
+
+        [Fact]
+        public async Task FeedListShowsFeedAndDeletingItHidesItAtOnce()
+        {
+            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await _store.Authorize(network);
+            var feed = await _store.CreateFeed(network, "Deleted feed", "home_page_bottom");
+            var list = await (await _store.Post("/Admin/SocialFeedAdmin/List", ("Page", "1"), ("PageSize", "100"))).Content.ReadAsStringAsync();
+            Assert.Contains("Deleted feed", await _store.Get("/"));
+
+            await _store.Post("/Admin/SocialFeedAdmin/DeleteSocialFeed", ("id", feed.ToString()));
+
+            Assert.Contains($"\"id\":{feed}", list);
+            Assert.DoesNotContain("Deleted feed", await _store.Get("/"));
         }
 
         [Fact]
