@@ -231,6 +231,22 @@ namespace SocialFeed.Tests
         }
 
         [Fact]
+        public async Task EditingNetworkKeepsItsTokenAndShowsTheNewPageAtOnce()
+        {
+            var network = await _store.CreateNetwork("Facebook", "fb-app", "fb-secret",
+                ("SettingModels.FacebookModel.PostSource", "10"), ("SettingModels.FacebookModel.PageName", "coffeecorner"));
+            await _store.Authorize(network);
+            await _store.CreateFeed(network, "Edited page", "home_page_bottom");
+            Assert.Contains("Open on the 24th until noon.", await _store.Get("/"));
+
+            await _store.Post("/Admin/SocialNetworkAdmin/Edit", ("Id", network.ToString()), ("Name", "Edited"), ("Type", "Facebook"),
+                ("SettingModels.FacebookModel.ClientId", "fb-app"), ("SettingModels.FacebookModel.ClientSecret", "fb-secret"),
+                ("SettingModels.FacebookModel.PostSource", "10"), ("SettingModels.FacebookModel.PageName", "store.owner"), ("save", ""));
+
+            Assert.Contains("Thank you for 1000 orders!", await _store.Get("/"));
+        }
+
+        [Fact]
         public async Task InstagramSignInRefusesWrongSecretThenReadsMedia()
         {
             var wrong = await _store.CreateNetwork("Instagram", "ig-app", "not-the-secret");
