@@ -36,6 +36,9 @@ namespace StoreHost
                 await data.InsertAsync(new Language { Name = "English", LanguageCulture = "en-US", DisplayOrder = 1 });
                 await data.InsertAsync(new Language { Name = "Deutsch", LanguageCulture = "de-DE", DisplayOrder = 2 });
             }
+            // The host's own text that the plug-in asks for.
+            if (!data.GetTable<LocaleStringResource>().Any(r => r.ResourceName == "admin.configuration.updated"))
+                await data.InsertAsync(new LocaleStringResource { LanguageId = 1, ResourceName = "admin.configuration.updated", ResourceValue = "The configuration has been updated." });
         }
     }
 

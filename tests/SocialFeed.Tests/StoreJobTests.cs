@@ -136,6 +136,7 @@ namespace SocialFeed.Tests
             await _store.Post("/Admin/Admin/ChangeStoreScope", ("storeId", "0"), ("returnUrl", "/"));
             var allStores = await _store.Get("/Admin/SocialFeedSettingsAdmin/Settings");
 
+            Assert.Contains("The configuration has been updated.", storeTwo);
             Assert.Matches("checked=\"checked\"[^>]*id=\"EnableSocialPage_OverrideForStore\"", storeTwo);
             Assert.DoesNotMatch("checked=\"checked\"[^>]*id=\"EnableSocialPage\"", storeTwo);
             Assert.Matches("checked=\"checked\"[^>]*id=\"EnableSocialPage\"", allStores);
