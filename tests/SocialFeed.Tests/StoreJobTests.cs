@@ -75,6 +75,14 @@ namespace SocialFeed.Tests
             return await Get(link);
         }
 
+        /// <summary>Creates a network with the sample Twitter app and signs it in; returns its id.</summary>
+        public async Task<int> SignedInTwitter()
+        {
+            var network = await CreateNetwork("Twitter", "tw-key", "tw-secret");
+            await Authorize(network);
+            return network;
+        }
+
         /// <summary>Creates a published feed on the network for the main store, shown in the zone; returns its id.</summary>
         public async Task<int> CreateFeed(int networkId, string title, string zone, int posts = 5)
         {
@@ -156,8 +164,7 @@ namespace SocialFeed.Tests
         [Fact]
         public async Task TwitterFeedShowsInWidgetAndOnSocialPageNewestFirst()
         {
-            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            await _store.Authorize(network);
+            var network = await _store.SignedInTwitter();
             await _store.CreateFeed(network, "Tweets", "home_page_top", posts: 2);
 
             var home = await _store.Get("/");
@@ -177,8 +184,7 @@ namespace SocialFeed.Tests
         [Fact]
         public async Task SocialPageShowsEachNetworkOnceWithItsLargestFeed()
         {
-            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            await _store.Authorize(network);
+            var network = await _store.SignedInTwitter();
             var before = await _store.Get("/SocialPage");
             await _store.CreateFeed(network, "One tweet", "home_page_bottom", posts: 1);
             await _store.CreateFeed(network, "Two tweets", "home_page_bottom", posts: 2);
@@ -193,8 +199,7 @@ namespace SocialFeed.Tests
         [Fact]
         public async Task RemovingWidgetZoneOrNetworkHidesFeedAtOnce()
         {
-            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            await _store.Authorize(network);
+            var network = await _store.SignedInTwitter();
             var unmapped = await _store.CreateFeed(network, "Zone removed", "home_page_bottom");
             await _store.CreateFeed(network, "Network removed", "home_page_bottom");
             Assert.Contains("Zone removed", await _store.Get("/"));
@@ -265,8 +270,7 @@ namespace SocialFeed.Tests
         [Fact]
         public async Task SwitchingOffThePageRedirectsItHomeAndSwitchingOffTheFeedHidesWidgets()
         {
-            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            await _store.Authorize(network);
+            var network = await _store.SignedInTwitter();
             await _store.CreateFeed(network, "Switched feed", "home_page_bottom");
             await _store.SwitchOn(false);
             var pageOff = await _store.Client.GetAsync("/SocialPage");
@@ -285,8 +289,7 @@ namespace SocialFeed.Tests
         [Fact]
         public async Task FeedListShowsFeedAndDeletingItHidesItAtOnce()
         {
-            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            await _store.Authorize(network);
+            var network = await _store.SignedInTwitter();
             var feed = await _store.CreateFeed(network, "Deleted feed", "home_page_bottom");
             var list = await (await _store.Post("/Admin/SocialFeedAdmin/List", ("Page", "1"), ("PageSize", "100"))).Content.ReadAsStringAsync();
             Assert.Contains("Deleted feed", await _store.Get("/"));
@@ -300,8 +303,7 @@ namespace SocialFeed.Tests
         [Fact]
         public async Task EditingFeedShowsAtOnce()
         {
-            var network = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            await _store.Authorize(network);
+            var network = await _store.SignedInTwitter();
             var feed = await _store.CreateFeed(network, "Before edit", "home_page_bottom");
             Assert.Contains("Before edit", await _store.Get("/"));
 
