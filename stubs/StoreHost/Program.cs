@@ -71,7 +71,7 @@ foreach (var type in TypeFinder.FindClassesOfType(typeof(object)).Where(t => !t.
         services.AddScoped(consumer, type);
     if (typeof(ISettings).IsAssignableFrom(type))
         services.AddScoped(type, p => p.GetRequiredService<ISettingService>()
-            .LoadSettingAsync(type, p.GetRequiredService<IStoreContext>().GetActiveStoreScopeConfigurationAsync().Result).Result);
+            .LoadSettingAsync(type, p.GetRequiredService<IStoreContext>().GetCurrentStoreAsync().Result.Id).Result);
     if (typeof(IPlugin).IsAssignableFrom(type))
         services.AddScoped(typeof(IPlugin), type);
     if (typeof(IValidator).IsAssignableFrom(type) && type.BaseType is { IsGenericType: true } baseType)
