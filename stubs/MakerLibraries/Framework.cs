@@ -35,7 +35,6 @@ namespace ObneRia.Nop.Framework.Domain.Enums
 {
     public enum EntityType
     {
-        None = 0,
         SocialFeed = 1
     }
 }
@@ -88,14 +87,10 @@ namespace ObneRia.Nop.Framework.Plugin
             _menuItems = menuItems;
             _menuNameResourceKey = menuNameResourceKey;
             SystemName = systemName;
-            IsTrialVersion = isTrialVersion;
-            UrlInStore = urlInStore;
         }
 
         public string SystemName { get; }
         public string FriendlyName => SystemName;
-        public bool IsTrialVersion { get; }
-        public string UrlInStore { get; }
         protected string StoreLocation => EngineContext.Resolve<IWebHelper>().GetStoreLocation();
 
         public virtual string GetConfigurationPageUrl() => StoreLocation + "Admin";
@@ -199,12 +194,10 @@ namespace ObneRia.Nop.Framework.Areas.Admin.Controllers
         protected Base7SpikesAdminController(IStoreService storeService, IStoreMappingService storeMappingService)
         {
             _storeService = storeService;
-            StoreMappingService = storeMappingService;
         }
 
         private IStoreService _storeService;
         protected IStoreService StoreService => _storeService ??= EngineContext.Resolve<IStoreService>();
-        protected IStoreMappingService StoreMappingService { get; }
         protected IStoreContext StoreContext => EngineContext.Resolve<IStoreContext>();
         protected JsonResult EmptyJson => Json(null);
 
@@ -284,8 +277,6 @@ namespace ObneRia.Nop.Framework.DependancyRegistrar
 
     public abstract class BaseDependancyRegistrarnorveRia : IDependencyRegistrar
     {
-        public virtual int Order => 1;
-
         public void Register(IServiceCollection services)
         {
             CreateModelMappings();

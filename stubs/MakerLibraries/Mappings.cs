@@ -32,7 +32,6 @@ namespace ObneRia.Nop.Mappings.Data
 {
     public static class MappingTables
     {
-        public static readonly string[] Names = { nameof(EntityWidgetMapping) };
     }
 }
 

@@ -41,8 +41,6 @@ namespace Nop.Core
 
     public interface IPagedList<T> : IList<T>
     {
-        int PageIndex { get; }
-        int PageSize { get; }
         int TotalCount { get; }
     }
 
@@ -53,13 +51,9 @@ namespace Nop.Core
             pageSize = Math.Max(pageSize, 1);
             pageIndex = Math.Max(pageIndex, 0);
             TotalCount = source.Count;
-            PageIndex = pageIndex;
-            PageSize = pageSize;
             AddRange(source.Skip(pageIndex * pageSize).Take(pageSize));
         }
 
-        public int PageIndex { get; }
-        public int PageSize { get; }
         public int TotalCount { get; }
     }
 }
@@ -259,7 +253,6 @@ namespace Nop.Core.Infrastructure
     public interface IDependencyRegistrar
     {
         void Register(IServiceCollection services);
-        int Order { get; }
     }
 
     public interface INopFileProvider

@@ -118,7 +118,6 @@ namespace Nop.Data.Mapping
     public interface INameCompatibility
     {
         Dictionary<Type, string> TableNames { get; }
-        Dictionary<(Type, string), string> ColumnName { get; }
     }
 
     public static class NameCompatibilityManager
@@ -148,9 +147,7 @@ namespace Nop.Data.Migrations
 {
     public enum MigrationProcessType
     {
-        NoMatter,
-        Installation,
-        Update
+        NoMatter
     }
 
     public class NopMigrationAttribute : MigrationAttribute
@@ -158,10 +155,7 @@ namespace Nop.Data.Migrations
         public NopMigrationAttribute(string dateTime, string description, MigrationProcessType targetMigrationProcess = MigrationProcessType.NoMatter)
             : base(DateTime.ParseExact(dateTime, "yyyy/MM/dd HH:mm:ss:fffffff", CultureInfo.InvariantCulture).Ticks, description)
         {
-            TargetMigrationProcess = targetMigrationProcess;
         }
-
-        public MigrationProcessType TargetMigrationProcess { get; }
     }
 
     public interface IMigrationManager

@@ -258,7 +258,5 @@ namespace Nop.Web.Areas.Admin.Models.Common
 {
     public record StoreScopeConfigurationModel : Nop.Web.Framework.Models.BaseNopModel
     {
-        public int StoreId { get; set; }
-        public IList<SelectListItem> Stores { get; set; } = new List<SelectListItem>();
     }
 }

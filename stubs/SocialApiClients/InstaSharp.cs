@@ -15,12 +15,7 @@ namespace InstaSharp
     {
         public InstagramConfig(string clientId, string clientSecret)
         {
-            ClientId = clientId;
-            ClientSecret = clientSecret;
         }
-
-        public string ClientId { get; }
-        public string ClientSecret { get; }
     }
 
     public class OAuthResponse
@@ -36,14 +31,10 @@ namespace InstaSharp.Models
     {
         [JsonProperty("id")] public long Id { get; set; }
         [JsonProperty("username")] public string Username { get; set; }
-        [JsonProperty("full_name")] public string FullName { get; set; }
-        [JsonProperty("profile_picture")] public string ProfilePicture { get; set; }
     }
 
     public class Media
     {
-        [JsonProperty("id")] public string Id { get; set; }
-        [JsonProperty("link")] public string Link { get; set; }
     }
 }
 

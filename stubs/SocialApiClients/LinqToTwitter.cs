@@ -123,9 +123,9 @@ namespace LinqToTwitter
         }
     }
 
-    public enum StatusType { Home, Mentions, User }
+    public enum StatusType { User }
 
-    public enum UserType { Show, Lookup }
+    public enum UserType { Show }
 
     public class Status
     {

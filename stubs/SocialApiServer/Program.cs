@@ -192,12 +192,6 @@ app.MapGet("/graph.instagram.com/access_token", (string grant_type, string clien
 JsonObject InstagramUser(string access_token) => UserOf("instagram", access_token) is { } id
     ? data["instagram"]["users"].AsArray().First(u => u["id"].ToString() == id).AsObject() : null;
 IResult InstagramRefused() => Refuse(new { meta = new { code = 400, error_type = "OAuthAccessTokenException", error_message = "The access token is invalid." } });
-IResult Medias(IEnumerable<JsonNode> media, string count) => Results.Json(new
-{
-    data = Newest(new JsonArray(media.Select(m => m.DeepClone()).ToArray()), "timestamp").Take(Limit(count, 20))
-        .Select(m => new { id = (string)m["id"], link = (string)m["permalink"] }).ToList()
-});
-
 app.MapGet("/graph.instagram.com/{profile}/media", (string profile, string fields, string access_token) =>
 {
     if (InstagramUser(access_token) is not { } user)
@@ -209,15 +203,5 @@ app.MapGet("/graph.instagram.com/{profile}/media", (string profile, string field
 
 app.MapGet("/api.instagram.com/v1/users/self", (string access_token) =>
     InstagramUser(access_token) is { } user ? Results.Json(new { data = user }) : InstagramRefused());
-
-app.MapGet("/api.instagram.com/v1/users/{id}/media/recent", (string id, string count, string access_token) =>
-    InstagramUser(access_token) == null ? InstagramRefused() : Medias(data["instagram"]["media"].AsArray().Where(m => m["user_id"].ToString() == id), count));
-
-app.MapGet("/api.instagram.com/v1/locations/{id}/media/recent", (string id, string access_token) =>
-    InstagramUser(access_token) == null ? InstagramRefused() : Medias(data["instagram"]["media"].AsArray().Where(m => (string)m["location"] == id), null));
-
-app.MapGet("/api.instagram.com/v1/tags/{tag}/media/recent", (string tag, string count, string access_token) =>
-    InstagramUser(access_token) == null ? InstagramRefused()
-    : Medias(data["instagram"]["media"].AsArray().Where(m => m["tags"].AsArray().Any(t => (string)t == tag)), count));
 
 app.Run();
