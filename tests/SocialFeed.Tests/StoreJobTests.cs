@@ -11,6 +11,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
+using Jint;
 using Xunit;
 
 namespace SocialFeed.Tests
@@ -94,6 +95,27 @@ namespace SocialFeed.Tests
             return feedId;
         }
 
+        /// <summary>Presses Delete on the Edit page (posts its Delete form); returns the page it leads to.</summary>
+        public async Task<string> PressDelete(string editPath)
+        {
+            var edit = await Get(editPath);
+            var action = Regex.Match(edit, "<form method=\"post\" action=\"([^\"]*)\"><button type=\"submit\">Delete</button>").Groups[1].Value;
+            return await (await Post(WebUtility.HtmlDecode(action))).Content.ReadAsStringAsync();
+        }
+
+        /// <summary>Runs the List page's grid script as a browser does, its fetch posting to the store; returns the rows' cells as JSON.</summary>
+        public async Task<string> GridRows(string listPath)
+        {
+            var script = Regex.Match(await Get(listPath), "<script>(.*?)</script>", RegexOptions.Singleline).Groups[1].Value;
+            var engine = new Engine().SetValue("post", new Func<string, string, string>((url, body) =>
+                Client.PostAsync(url, new StringContent(body, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result));
+            engine.Execute(@"const rows = [];
+                const document = { querySelector: () => ({ insertRow: () => { const row = []; rows.push(row); return { insertCell: () => { const cell = {}; row.push(cell); return cell; } }; } }) };
+                const fetch = (url, options) => Promise.resolve({ json: () => JSON.parse(post(url, options.body)) });");
+            engine.Execute(script);
+            return engine.Evaluate("JSON.stringify(rows)").AsString();
+        }
+
         public void Dispose()
         {
             foreach (var process in _processes)
@@ -139,15 +161,25 @@ namespace SocialFeed.Tests
         {
             await _store.Post("/Admin/Admin/ChangeStoreScope", ("storeId", "2"), ("returnUrl", "/"));
             var saved = await _store.Post("/Admin/SocialFeedSettingsAdmin/Settings", ("EnableSocialFeed", "true"), ("EnableSocialFeed_OverrideForStore", "true"),
-                ("EnableSocialPage", "false"), ("EnableSocialPage_OverrideForStore", "true"), ("HeaderMenuIntegration", "header_menu_before"));
+                ("EnableSocialPage", "false"), ("EnableSocialPage_OverrideForStore", "true"),
+                ("HeaderMenuIntegration", "header_menu_after"), ("HeaderMenuIntegration_OverrideForStore", "true"));
             var storeTwo = await saved.Content.ReadAsStringAsync();
             await _store.Post("/Admin/Admin/ChangeStoreScope", ("storeId", "0"), ("returnUrl", "/"));
             var allStores = await _store.Get("/Admin/SocialFeedSettingsAdmin/Settings");
+            using var secondStore = new HttpClient { BaseAddress = new Uri(StoreFixture.Host.Replace("127.0.0.1", "localhost")) };
+            var secondHome = await secondStore.GetStringAsync("/");
+            var secondPage = await secondStore.GetAsync(Regex.Match(Zone(secondHome, "header_menu_after"), "href=\"([^\"]*)\"").Groups[1].Value);
+            var mainHome = await _store.Get("/");
+            var mainPage = await _store.Client.GetAsync(Regex.Match(Zone(mainHome, "header_menu_before"), "href=\"([^\"]*)\"").Groups[1].Value);
 
             Assert.Contains("The configuration has been updated.", storeTwo);
             Assert.Matches("checked=\"checked\"[^>]*id=\"EnableSocialPage_OverrideForStore\"", storeTwo);
             Assert.DoesNotMatch("checked=\"checked\"[^>]*id=\"EnableSocialPage\"", storeTwo);
             Assert.Matches("checked=\"checked\"[^>]*id=\"EnableSocialPage\"", allStores);
+            Assert.DoesNotContain("/SocialPage", Zone(secondHome, "header_menu_before"));
+            Assert.Equal("/", secondPage.RequestMessage.RequestUri.AbsolutePath);
+            Assert.DoesNotContain("/SocialPage", Zone(mainHome, "header_menu_after"));
+            Assert.Equal("/SocialPage", mainPage.RequestMessage.RequestUri.AbsolutePath);
         }
 
         [Fact]
@@ -155,10 +187,11 @@ namespace SocialFeed.Tests
         {
             var refused = await (await _store.Post("/Admin/SocialNetworkAdmin/Create", ("Name", ""), ("Type", "Twitter"), ("save", ""))).Content.ReadAsStringAsync();
             var id = await _store.CreateNetwork("Twitter", "tw-key", "tw-secret");
-            var list = await (await _store.Post("/Admin/SocialNetworkAdmin/List", ("Page", "1"), ("PageSize", "100"))).Content.ReadAsStringAsync();
+            var edit = await _store.Get($"/Admin/SocialNetworkAdmin/Edit/{id}");
+            var name = Regex.Match(edit, "<h1>([^<]*)</h1>").Groups[1].Value;
 
             Assert.Contains("Name is required.", refused);
-            Assert.Contains($"\"id\":{id}", list);
+            Assert.Contains(name, await _store.GridRows("/Admin/SocialNetworkAdmin/List"));
         }
 
         [Fact]
@@ -207,10 +240,11 @@ namespace SocialFeed.Tests
             var edit = await _store.Get($"/Admin/SocialFeedAdmin/Edit/{unmapped}");
             await _store.Post("/Admin/EntityWidgetMappingAdmin/Delete", ("id", Regex.Match(edit, "name=\"id\" value=\"(\\d+)\"").Groups[1].Value), ("returnUrl", "/"));
             var home = await _store.Get("/");
-            await _store.Post("/Admin/SocialNetworkAdmin/Delete", ("id", network.ToString()));
+            var list = await _store.PressDelete($"/Admin/SocialNetworkAdmin/Edit/{network}");
 
             Assert.DoesNotContain("Zone removed", home);
             Assert.Contains("Network removed", home);
+            Assert.Contains("The social network has been deleted.", list);
             Assert.DoesNotContain("Network removed", await _store.Get("/"));
         }
 
@@ -290,13 +324,16 @@ namespace SocialFeed.Tests
         public async Task FeedListShowsFeedAndDeletingItHidesItAtOnce()
         {
             var network = await _store.SignedInTwitter();
+            for (var i = 0; i < 10; i++)
+                await _store.CreateFeed(network, $"Listed feed {i}", "home_page_bottom");
             var feed = await _store.CreateFeed(network, "Deleted feed", "home_page_bottom");
-            var list = await (await _store.Post("/Admin/SocialFeedAdmin/List", ("Page", "1"), ("PageSize", "100"))).Content.ReadAsStringAsync();
+            var rows = await _store.GridRows("/Admin/SocialFeedAdmin/List");
             Assert.Contains("Deleted feed", await _store.Get("/"));
 
-            await _store.Post("/Admin/SocialFeedAdmin/DeleteSocialFeed", ("id", feed.ToString()));
+            var list = await _store.PressDelete($"/Admin/SocialFeedAdmin/Edit/{feed}");
 
-            Assert.Contains($"\"id\":{feed}", list);
+            Assert.Contains("Deleted feed", rows);
+            Assert.Contains("The social feed has been deleted.", list);
             Assert.DoesNotContain("Deleted feed", await _store.Get("/"));
         }
 
