@@ -88,7 +88,7 @@ namespace SocialFeed.Tests
         public async Task<int> CreateFeed(int networkId, string title, string zone, int posts = 5)
         {
             var response = await Post("/Admin/SocialFeedAdmin/Create", ("Name", title), ("Title", title), ("NumberOfPosts", posts.ToString()),
-                ("Published", "true"), ("StoreId", "1"), ("SocialNetworkId", networkId.ToString()), ("save", ""));
+                ("Published", "true"), ("StoreId", "1"), ("SocialNetworkId", networkId.ToString()), ("save-continue", ""));
             var feedId = int.Parse(response.RequestMessage.RequestUri.Segments.Last());
             await Post("/Admin/EntityWidgetMappingAdmin/Add", ("EntityType", "SocialFeed"), ("EntityId", feedId.ToString()),
                 ("WidgetZone", zone), ("DisplayOrder", "0"), ("returnUrl", "/"));
@@ -344,9 +344,15 @@ namespace SocialFeed.Tests
             var feed = await _store.CreateFeed(network, "Before edit", "home_page_bottom");
             Assert.Contains("Before edit", await _store.Get("/"));
 
-            await _store.Post("/Admin/SocialFeedAdmin/Edit", ("Id", feed.ToString()), ("Name", "After edit"), ("Title", "After edit"),
+            var rejected = await _store.Post("/Admin/SocialFeedAdmin/Edit", ("Id", feed.ToString()), ("Name", "Rejected edit"), ("Title", "Rejected edit"),
+                ("NumberOfPosts", "500"), ("Published", "true"), ("StoreId", "1"), ("SocialNetworkId", network.ToString()), ("save", ""));
+            var saved = await _store.Post("/Admin/SocialFeedAdmin/Edit", ("Id", feed.ToString()), ("Name", "After edit"), ("Title", "After edit"),
                 ("NumberOfPosts", "5"), ("Published", "true"), ("StoreId", "1"), ("SocialNetworkId", network.ToString()), ("save", ""));
 
+            var rejectedPage = await rejected.Content.ReadAsStringAsync();
+            Assert.Contains("Number of posts exceeds the maximum value.", rejectedPage);
+            Assert.Contains("value=\"Rejected edit\"", rejectedPage);
+            Assert.Equal("List", saved.RequestMessage.RequestUri.Segments.Last());
             var home = await _store.Get("/");
             Assert.Contains("After edit", home);
             Assert.DoesNotContain("Before edit", home);

@@ -166,14 +166,14 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
 
                 this.SuccessNotification(await this._localizationService.GetResourceAsync("ObneRia.Plugins.SocialFeed.Admin.SocialFeed.Created"));
 
-                // With save-continue the admin goes to the list; otherwise the new feed opens in
-                // Edit by its freshly assigned Id.
+                // With save-continue the new feed opens in Edit by its freshly assigned Id;
+                // otherwise the admin goes to the list.
                 if (continueEditing)
                 {
                     this.SaveSelectedTabName();
-                    return this.RedirectToAction("List");
+                    return this.RedirectToAction("Edit", new { id = socialFeed.Id });
                 }
-                return this.RedirectToAction("Edit", new { id = socialFeed.Id });
+                return this.RedirectToAction("List");
             }
 
             // The select lists are not posted back, so they are rebuilt before the form is shown
@@ -222,13 +222,17 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
                 if (continueEditing)
                 {
                     this.SaveSelectedTabName();
-                    return this.RedirectToAction("List");
+                    return this.RedirectToAction("Edit", new { id = socialFeed.Id });
                 }
+                return this.RedirectToAction("List");
             }
 
-            // Reached both after a normal save and when validation fails; in both cases Edit is
-            // reloaded from the database, so posted values are not shown again.
-            return this.RedirectToAction("Edit", new { id = socialFeed.Id });
+            // When validation fails the posted values are shown again with their messages; the
+            // select lists are not posted back, so they are rebuilt.
+            model.AvailableStores = await this.GetAvailableStoresAsync(model.StoreId);
+            model.AvailableSocialNetworks = await this.GetAvailableSocialNetworksCollectionAsync(model.SocialNetworkId);
+
+            return this.View("Edit", model);
         }
 
         [HttpGet]
