@@ -23,7 +23,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
     {
         public async Task<InstagramMediaModel> GetFeed(int socialNetworkId, Instagram instagramSettings)
         {
-            var requester = new HttpClient();
+            using var requester = new HttpClient();
             var pattern = "https://graph.instagram.com/{0}/media?fields={1}&access_token={2}";
             // These field names match the property names of InstagramMediaItemModel, which is how
             // deserialization maps each item.
@@ -35,8 +35,8 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
             // example, with TestAccess on, the path segment is "me".
             var requestUrl = SocialApiClients.SocialApi.Resolve(string.Format(pattern, selectedProfile, fieldsToReceive, instagramSettings.AccessToken));
 
-            var requestMessage = new HttpRequestMessage(HttpMethod.Get, requestUrl);
-            var response = await requester.SendAsync(requestMessage);
+            using var requestMessage = new HttpRequestMessage(HttpMethod.Get, requestUrl);
+            using var response = await requester.SendAsync(requestMessage);
 
             var jsonResponse = await response.Content.ReadAsStringAsync();
             // The body is deserialized as is. Items land in the model's data list.

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json.Linq;
 using ObneRia.Nop.EntitySettings.Services.EntitySettings;
+using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Framework.Areas.Admin.Controllers;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings;
@@ -17,6 +18,7 @@ using Nop.Services.Localization;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 {
+    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
     public class FacebookController : Base7SpikesAdminController
     {
         private readonly Dictionary<SocialNetworkType, string> AccessTokenPathsForSocialNetworks = new Dictionary<SocialNetworkType, string>
@@ -73,6 +75,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                         var message = string.Format(await _localizationService.GetResourceAsync("ObneRia.Plugins.SocialFeed.Admin.SocialNetwork.ErrorOnAuthorize"), ex.Message);
 
                         ErrorNotification(message);
+                        result = null;
                     }
 
                     if (!string.IsNullOrEmpty(result))
@@ -82,7 +85,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                         var message = await _localizationService.GetResourceAsync("ObneRia.Plugins.SocialFeed.Admin.SocialNetwork.AuthorizationSuccessfull");
                         SuccessNotification(message);
                     }
-                    else
+                    else if (result != null)
                     {
                         var message = string.Format(await _localizationService.GetResourceAsync("ObneRia.Plugins.SocialFeed.Admin.SocialNetwork.ErrorOnAutorize"),
                             "Empty result");

@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Nop.Core;
 using Nop.Services.Common;
 using Nop.Web.Framework.Controllers;
+using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
@@ -31,6 +32,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
             this._workContext = workContext;
         }
 
+        [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
         public async Task<ActionResult> Authorize(string clientId, string clientSecret, int socialNetworkId)
         {
             var instagramRedirectUrl = Url.RouteUrl(
@@ -49,6 +51,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
             return Redirect(SocialApiClients.SocialApi.Resolve(url));
         }
 
+        [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
         public async Task<ActionResult> OAuth(string code)
         {
             var genericAttributes = await _genericAttributeService.GetAttributesForEntityAsync((await _workContext.GetCurrentCustomerAsync()).Id, "Customer");
@@ -109,7 +112,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                 else
                 {
                     ViewBag.AuthSuccess = false;
-                    ViewBag.ErrorMessage = string.Format("An {0} error occured - {1}", content.error_message, content.error_type);
+                    ViewBag.ErrorMessage = string.Format("An {0} error occured - {1}", content.error_type, content.error_message);
                 }
 
                 return PartialView("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/Areas/Admin/Views/Shared/_RedirectionPopup.cshtml");

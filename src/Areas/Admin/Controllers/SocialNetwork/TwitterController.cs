@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Nop.Core;
 using Nop.Web.Framework.Controllers;
+using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
@@ -11,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 {
+    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
     public class TwitterController : BaseController
     {
         private readonly ISocialNetworkService _socialNetworkService;
