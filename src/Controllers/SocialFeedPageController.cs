@@ -60,7 +60,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Controllers
                                             socialFeedPagesByNetwork = this._socialMediaModelBuilder.BuildSocialMediaFromFacebookModel(socialNetwork.ContentModels.FacebookModel);
                                             break;
                                         case SocialNetworkType.Twitter:
-                                            socialFeedPagesByNetwork = this._socialMediaModelBuilder.BuildSocialMediaFromTwitterModelModel(socialNetwork.ContentModels.TwitterModel);
+                                            socialFeedPagesByNetwork = this._socialMediaModelBuilder.BuildSocialMediaFromTwitterModel(socialNetwork.ContentModels.TwitterModel);
                                             break;
                                         case SocialNetworkType.Instagram:
                                             socialFeedPagesByNetwork = this._socialMediaModelBuilder.BuildSocialMediaFromInstagramModel(socialNetwork.ContentModels.InstagramModel);

@@ -131,27 +131,27 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Helpers
         {
             //modify the bindings in web.config
             var assemblyBindings = this.WebConfig.XPathSelectElement(PathToAssemblyBinding, namespaceManager);
-            var systemNetHttPrimitivesIdentities = this.WebConfig.XPathSelectElement(PathToSystemNetHttpPrimitivesAssemblyIdentity, namespaceManager);
+            var systemNetHttpPrimitivesIdentity = this.WebConfig.XPathSelectElement(PathToSystemNetHttpPrimitivesAssemblyIdentity, namespaceManager);
 
             // Both conditions keep repeated calls from changing the file. Without a binding
             // section there is nothing to attach to, and an existing identity means the redirect
             // is already there.
-            if (assemblyBindings != null && systemNetHttPrimitivesIdentities == null)
+            if (assemblyBindings != null && systemNetHttpPrimitivesIdentity == null)
             {
                 // New elements must carry the asm.v1 namespace. Without it they would not match
                 // the prefixed XPath on the next call and would be added again.
                 XNamespace xNamespace = Namespace;
 
                 var dependentAssemblyElement = new XElement(xNamespace + "dependentAssembly");
-                var assemblyIdentifyElement = new XElement(xNamespace + "assemblyIdentity");
-                assemblyIdentifyElement.SetAttributeValue("name", "System.Net.Http.Primitives");
-                assemblyIdentifyElement.SetAttributeValue("publicKeyToken", "b03f5f7f11d50a3a");
+                var assemblyIdentityElement = new XElement(xNamespace + "assemblyIdentity");
+                assemblyIdentityElement.SetAttributeValue("name", "System.Net.Http.Primitives");
+                assemblyIdentityElement.SetAttributeValue("publicKeyToken", "b03f5f7f11d50a3a");
 
                 var bindingRedirectElement = new XElement(xNamespace + "bindingRedirect");
                 bindingRedirectElement.SetAttributeValue("oldVersion", "0.0.0.0-4.2.29.0");
                 bindingRedirectElement.SetAttributeValue("newVersion", "4.2.29.0");
 
-                dependentAssemblyElement.Add(assemblyIdentifyElement);
+                dependentAssemblyElement.Add(assemblyIdentityElement);
                 dependentAssemblyElement.Add(bindingRedirectElement);
 
                 // Appending to the live document raises Changed, and that is what makes the caller

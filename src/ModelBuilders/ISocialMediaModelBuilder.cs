@@ -12,6 +12,6 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
 
         List<SocialMediaModel> BuildSocialMediaFromInstagramModel(InstagramModel instagramModel);
 
-        List<SocialMediaModel> BuildSocialMediaFromTwitterModelModel(TwitterModel twitterModel);
+        List<SocialMediaModel> BuildSocialMediaFromTwitterModel(TwitterModel twitterModel);
     }
 }

@@ -32,7 +32,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
                                       CreatedDate = feedModel.CreatedDate,
                                       Url = string.Format("https://www.facebook.com/{0}",feedModel.Id),
                                       Source = this.PrepareSocialMediaSourceModelFromFacebookSource(feedModel.SourceModel),
-                                      SocaiNetworkType = SocialNetworkType.Facebook,
+                                      SocialNetworkType = SocialNetworkType.Facebook,
                                       AttachmentModel = new SocialMediaAttachmentModel()
                                                         {
                                                             Url = feedModel.Link,
@@ -64,7 +64,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
                                       Content = imageModel.MediaUrl,
                                       MediaType = imageModel.MediaType,
                                       Source = this.PrepareSocialMediaSourceModelFromInstagramModel(instagramModel),
-                                      SocaiNetworkType = SocialNetworkType.Instagram,
+                                      SocialNetworkType = SocialNetworkType.Instagram,
                                       CreatedDate = imageModel.CreateDate
                                   };
 
@@ -74,7 +74,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
             return socialMediaModels;
         }
 
-        public List<SocialMediaModel> BuildSocialMediaFromTwitterModelModel(TwitterModel twitterModel)
+        public List<SocialMediaModel> BuildSocialMediaFromTwitterModel(TwitterModel twitterModel)
         {
             var socialMediaModels = new List<SocialMediaModel>();
 
@@ -87,7 +87,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
                                       Url = string.Format("https://twitter.com/statuses/{0}",statusModel.StatusID),
                                       Source = this.PrepareSocialMediaSourceModelFromTwitterSource(statusModel.UserModel),
                                       AttachmentModel = null,
-                                      SocaiNetworkType = SocialNetworkType.Twitter
+                                      SocialNetworkType = SocialNetworkType.Twitter
                                   };
 
                 socialMediaModels.Add(socialMedia);

@@ -76,7 +76,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
         }
 
         /// <summary>
-        /// return media uri's based on the chosen image type
+        /// return media based on the chosen image type
         /// </summary>
         /// <param name="instagramSettings">Instagram settings</param>
         /// <param name="config">config instance</param>
@@ -89,7 +89,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
             OAuthResponse oAuthResponse,
             int count)
         {
-            var mediaUri = new List<InstaSharp.Models.Media>();
+            var media = new List<InstaSharp.Models.Media>();
 
             var imageType = instagramSettings.ImageType;
 
@@ -101,21 +101,21 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
                     long.TryParse(instagramSettings.UserId, out userId);
 
                     var users = new Users(config, oAuthResponse);
-                    mediaUri = (await users.Recent(userId, null, null, count, null, null)).Data;
+                    media = (await users.Recent(userId, null, null, count, null, null)).Data;
                     break;
                 case InstagramImageType.Location:
                     var locations = new Locations(config, oAuthResponse);
                     // The location call is not given a count, so the list is trimmed with Take
                     // afterwards. The user and tag calls pass count into the request itself.
-                    mediaUri = (await locations.Recent(instagramSettings.IdToSpecifyTheImageType)).Data.Take(count).ToList();
+                    media = (await locations.Recent(instagramSettings.IdToSpecifyTheImageType)).Data.Take(count).ToList();
                     break;
                 case InstagramImageType.Tagged:
                     var tags = new Tags(config, oAuthResponse);
-                    mediaUri = (await tags.Recent(instagramSettings.IdToSpecifyTheImageType, null, null, count)).Data;
+                    media = (await tags.Recent(instagramSettings.IdToSpecifyTheImageType, null, null, count)).Data;
                     break;
             }
 
-            return mediaUri;
+            return media;
         }
     }
 }

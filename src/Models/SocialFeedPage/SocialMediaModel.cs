@@ -1,5 +1,5 @@
 /*
- * Network-neutral post for the feed page: the network it came from, held in SocaiNetworkType, plus
+ * Network-neutral post for the feed page: the network it came from, held in SocialNetworkType, plus
  * its source, content, media type, link, optional creation time and an attachment.
  */
 using System;
@@ -9,7 +9,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Models.SocialFeedPage
 {
     public class SocialMediaModel
     {
-        public SocialNetworkType SocaiNetworkType { get; set; }
+        public SocialNetworkType SocialNetworkType { get; set; }
 
         public SocialMediaSourceModel Source { get; set; }
 

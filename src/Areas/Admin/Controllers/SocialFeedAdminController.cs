@@ -97,10 +97,10 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
         public async Task<ActionResult> List(SocialFeedSearchModel searchModel)
         {
             // Every feed is loaded and mapped, and paging happens afterwards in memory.
-            var allPosts = await this.PrepareListModelAsync();
+            var allSocialFeeds = await this.PrepareListModelAsync();
             // The search model's Page counts from 1 and PagedList counts from 0, hence the
             // subtraction; Page 2 with PageSize 10 gives page index 1, the 11th to 20th feeds.
-            var model = new PagedList<SocialFeedModel>(allPosts, searchModel.Page - 1, searchModel.PageSize);
+            var model = new PagedList<SocialFeedModel>(allSocialFeeds, searchModel.Page - 1, searchModel.PageSize);
             // The grid helper gets the list that is already paged, and the lambda hands back that
             // same list.
             var gridModel = new SocialFeedListModel().PrepareToGrid<SocialFeedListModel, SocialFeedModel, SocialFeedModel>(searchModel, model, () =>

@@ -55,13 +55,13 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
         public async Task<ActionResult> OAuth(string code)
         {
             var genericAttributes = await _genericAttributeService.GetAttributesForEntityAsync((await _workContext.GetCurrentCustomerAsync()).Id, "Customer");
-            var instagramIdFromAtribute = genericAttributes.FirstOrDefault(x => x.Key.Equals("Customer.SocialNetworkId"));
+            var socialNetworkIdAttribute = genericAttributes.FirstOrDefault(x => x.Key.Equals("Customer.SocialNetworkId"));
 
             int socialNetworkId;
-            if (instagramIdFromAtribute != null && int.TryParse(instagramIdFromAtribute.Value, out socialNetworkId))
+            if (socialNetworkIdAttribute != null && int.TryParse(socialNetworkIdAttribute.Value, out socialNetworkId))
             {
                 // Clear the stored attribute with the social network id.
-                await _genericAttributeService.DeleteAttributeAsync(instagramIdFromAtribute);
+                await _genericAttributeService.DeleteAttributeAsync(socialNetworkIdAttribute);
 
                 var instagramRedirectUrl = Url.RouteUrl(
                 "InstagramAuthenticate",
