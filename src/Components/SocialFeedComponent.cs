@@ -55,9 +55,9 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Components
             // Matches the configured zone or its mob_ prefixed form, ignoring case. For example, a
             // setting of header_menu also matches MOB_HEADER_MENU.
             if (string.Equals(widgetZone, this._socialFeedSettings.HeaderMenuIntegration, System.StringComparison.InvariantCultureIgnoreCase) ||
-                string.Equals(widgetZone, "mob_" + this._socialFeedSettings.HeaderMenuIntegration, System.StringComparison.InvariantCultureIgnoreCase))
+                string.Equals(widgetZone, Constants.Plugin.MobileHeaderMenuWidgetZonePrefix + this._socialFeedSettings.HeaderMenuIntegration, System.StringComparison.InvariantCultureIgnoreCase))
             {
-                var viewPathForSocialPageLink = await ViewPathHelper.GetViewPath("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/{0}/Views/SocialFeedPublic/_SocialPageLinkInMenu.cshtml");
+                var viewPathForSocialPageLink = await ViewPathHelper.GetViewPath(Constants.Views.SocialPageLinkInMenu);
                 return View(viewPathForSocialPageLink);
             }
 
@@ -87,7 +87,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Components
             // The factory runs only on a cache miss; otherwise the cached models are reused until
             // the entry is removed.
             var socialFeedModels = await this._staticCacheManager.GetAsync(cacheKey, async () => await this.GetSocialFeedModels(widgetZone));
-            return View("SocialFeed", socialFeedModels);
+            return View(Constants.Views.SocialFeed, socialFeedModels);
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ using Nop.Web.Controllers;
 using ObneRia.Nop.Plugins.SocialFeed.DTOs;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
 using ObneRia.Nop.Plugins.SocialFeed.Helpers;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.ModelBuilders;
 using ObneRia.Nop.Plugins.SocialFeed.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Models.SocialFeedPage;
@@ -72,7 +73,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Controllers
             // Sorting after all networks are merged interleaves their posts by CreatedDate, newest
             // first, instead of grouping them by network.
             model.SocialFeeds = model.SocialFeeds.OrderByDescending(x => x.CreatedDate).ToList();
-            string viewPath = await ViewPathHelper.GetViewPath("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/{0}/Views/SocialFeedPublic/SocialFeedPage.cshtml");
+            string viewPath = await ViewPathHelper.GetViewPath(Views.SocialFeedPage);
             return this.View(viewPath, model);
         }
 

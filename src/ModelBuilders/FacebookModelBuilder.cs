@@ -153,8 +153,8 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
 
             if (!string.IsNullOrEmpty(rawText))
             {
-                Regex realLinkRegex = new Regex(@"http(s)?://([\w+?\.\w+])+([a-zA-Z0-9\~\!\@\#\$\%\^\&amp;\*\(\)_\-\=\+\\\/\?\.\:\;\'\,]*)?");
-                Regex hashTagRegex = new Regex(@"#\w+");
+                Regex realLinkRegex = new Regex(Patterns.HttpMatchingPattern);
+                Regex hashTagRegex = new Regex(Patterns.HashTagMatchingPattern);
 
                 var builder = new StringBuilder();
                 int position = 0;

@@ -117,9 +117,9 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
 
         private string ParseTweetText(string rawTweet, Dictionary<string, string> imageUrls)
         {
-            var linkMatcher = new Regex(@"http(s)?://([\w+?\.\w+])+([a-zA-Z0-9\~\!\@\#\$\%\^\&amp;\*\(\)_\-\=\+\\\/\?\.\:\;\'\,]*)?");
+            var linkMatcher = new Regex(Patterns.HttpMatchingPattern);
             var mentionMatcher = new Regex(@"@\w+");
-            var hashTagMatcher = new Regex(@"#\w+");
+            var hashTagMatcher = new Regex(Patterns.HashTagMatchingPattern);
             // The three patterns are joined into one alternation with named groups, so a single
             // left-to-right pass finds tokens that never overlap. The link branch is tried first
             // at each position, and its character class accepts @ and #. As a result, a mention or

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using LinqToDB.Mapping;
 using Nop.Data.Mapping;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Data.Mappings
 {
@@ -17,8 +18,8 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Data.Mappings
         /// </summary>
         public Dictionary<Type, string> TableNames => new Dictionary<Type, string>
         {
-            { typeof(Domain.SocialFeed), "SS_SNF_SocialFeed" },
-            { typeof(SocialNetwork), "SS_SNF_SocialNetwork" }
+            { typeof(Domain.SocialFeed), Plugin.SocialFeedTableName },
+            { typeof(SocialNetwork), Plugin.SocialNetworkTableName }
         };
 
         public Dictionary<(Type, string), string> ColumnName => new Dictionary<(Type, string), string>

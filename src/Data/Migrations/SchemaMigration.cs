@@ -7,6 +7,7 @@ using FluentMigrator;
 using ObneRia.Nop.Framework.Migrations;
 using Nop.Data.Migrations;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Data.Migrations
 {
@@ -20,13 +21,13 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Data.Migrations
 
         public override void Up()
         {
-            this.CreateOrUpdateTableIfExist<Domain.SocialFeed>("SS_SNF_SocialFeed");
-            this.CreateOrUpdateTableIfExist<SocialNetwork>("SS_SNF_SocialNetwork");
+            this.CreateOrUpdateTableIfExist<Domain.SocialFeed>(Plugin.SocialFeedTableName);
+            this.CreateOrUpdateTableIfExist<SocialNetwork>(Plugin.SocialNetworkTableName);
         }
 
         public override void Down()
         {
-            DeleteTablesIfExist(new string[] {"SS_SNF_SocialFeed", "SS_SNF_SocialNetwork"});
+            DeleteTablesIfExist(new string[] {Plugin.SocialFeedTableName, Plugin.SocialNetworkTableName});
         }
     }
 }

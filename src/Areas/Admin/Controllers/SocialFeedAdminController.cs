@@ -28,16 +28,18 @@ using InstaSharp.Endpoints;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
 using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Framework.Areas.Admin.Controllers;
+using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.DTOs;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
 {
-    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+    [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
     public class SocialFeedAdminController : Base7SpikesAdminController
     {
         #region Fields
@@ -90,7 +92,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
         [HttpGet]
         public ActionResult List()
         {
-            return this.View("List");
+            return this.View(AdminViews.SocialFeedList);
         }
 
         [HttpPost]
@@ -127,7 +129,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             // With no callback this only adds one empty locale entry per language for the form.
             await this.AddLocalesAsync(this._languageService, model.Locales);
 
-            return this.View("Create", model);
+            return this.View(AdminViews.SocialFeedCreate, model);
         }
 
         /// <summary>
@@ -181,7 +183,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             model.AvailableStores = await this.GetAvailableStoresAsync();
             model.AvailableSocialNetworks = await this.GetAvailableSocialNetworksCollectionAsync();
 
-            return this.View("Create", model);
+            return this.View(AdminViews.SocialFeedCreate, model);
         }
 
         [HttpPost, ParameterBasedOnFormName("save-continue", "continueEditing")]
@@ -232,7 +234,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             model.AvailableStores = await this.GetAvailableStoresAsync(model.StoreId);
             model.AvailableSocialNetworks = await this.GetAvailableSocialNetworksCollectionAsync(model.SocialNetworkId);
 
-            return this.View("Edit", model);
+            return this.View(AdminViews.SocialFeedEdit, model);
         }
 
         [HttpGet]
@@ -286,7 +288,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
                 locale.SubtitleLinkText = await this._localizationService.GetLocalizedAsync(socialFeed, x => x.SubtitleLinkText, languageId, false, false);
             });
 
-            return this.View("Edit", model);
+            return this.View(AdminViews.SocialFeedEdit, model);
         }
 
         /// <summary>

@@ -19,13 +19,15 @@ using ObneRia.Nop.Framework;
 using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Framework.Areas.Admin.Controllers;
 using ObneRia.Nop.Framework.Areas.Admin.Helpers;
+using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Extensions;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
 {
-    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+    [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
     public class SocialFeedSettingsAdminController : Base7SpikesAdminController
     {
         private readonly ISettingService _settingService;
@@ -56,7 +58,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             // active-widget list; a stored true with the widget missing from that list shows as
             // off.
             model.EnableSocialFeed = model.EnableSocialFeed &&
-                _widgetSettings.ActiveWidgetSystemNames.Contains("ObneRia.Nop.Plugins.SocialFeed");
+                _widgetSettings.ActiveWidgetSystemNames.Contains(Plugin.SystemName);
 
             // Scope 0 is the all-stores view in nopCommerce, where there is nothing to override,
             // so the override flags stay at their defaults.
@@ -75,9 +77,9 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             // Zones whose value starts with "mob_" are dropped. The leading "None" entry has value
             // "0", so it always survives this filter.
             model.AvailableWidgetZonesForHeaderMenu = (await GetSupportedWidgetZonesForSpecificPageAsync("SupportedWidgetZones_HeaderMenu", activeStoreScopeConfiguration))
-                .Where(x => !x.Value.StartsWith("mob_")).ToList();
+                .Where(x => !x.Value.StartsWith(Plugin.MobileHeaderMenuWidgetZonePrefix)).ToList();
 
-            return View("Settings", model);
+            return View(AdminViews.SocialFeedSettingsView, model);
         }
 
         [HttpPost]
@@ -85,9 +87,9 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
         {
             // Only turning the feed on changes the widget list; posting it off leaves the list as
             // it is.
-            if (model.EnableSocialFeed && !this._widgetSettings.ActiveWidgetSystemNames.Contains("ObneRia.Nop.Plugins.SocialFeed"))
+            if (model.EnableSocialFeed && !this._widgetSettings.ActiveWidgetSystemNames.Contains(Plugin.SystemName))
             {
-                this._widgetSettings.ActiveWidgetSystemNames.Add("ObneRia.Nop.Plugins.SocialFeed");
+                this._widgetSettings.ActiveWidgetSystemNames.Add(Plugin.SystemName);
                 // Widget settings are saved with store id 0, so the plugin becomes active for
                 // every store at once.
                 await _settingService.SaveSettingAsync(this._widgetSettings, 0);
@@ -137,7 +139,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             };
 
             var supportedWidgetZones = (await this._installHelper
-                .GetSupportedWidgetZonesAsync("ObneRia.Nop.Plugins.SocialFeed", supportedWidgetZonesFileName, storeScope)).ToList();
+                .GetSupportedWidgetZonesAsync(Plugin.SystemName, supportedWidgetZonesFileName, storeScope)).ToList();
 
             foreach (var supportedWidgetZone in supportedWidgetZones)
             {

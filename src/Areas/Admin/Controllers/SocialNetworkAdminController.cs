@@ -16,16 +16,18 @@ using Nop.Web.Framework.Models.Extensions;
 using Nop.Web.Framework.Mvc.Filters;
 using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Framework.Areas.Admin.Controllers;
+using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Factories;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Helpers;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
 {
-    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+    [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
     public class SocialNetworkAdminController : Base7SpikesAdminController
     {
         private readonly ISocialNetworkService _socialNetworkService;
@@ -48,7 +50,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
         [HttpGet]
         public ActionResult List()
         {
-            return View("List");
+            return View(AdminViews.SocialNetworksList);
         }
 
         [HttpPost]
@@ -72,7 +74,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             await _socialFeedModelFactory.BuildAvailableSocialNetworksCollectionAsync(model);
             model.IsTrialVersion = false;
 
-            return View("Create", model);
+            return View(AdminViews.SocialNetworkCreate, model);
         }
 
         [HttpPost]
@@ -82,7 +84,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             if (!ModelState.IsValid)
             {
                 await _socialFeedModelFactory.BuildAvailableSocialNetworksCollectionAsync(model);
-                return View("Create", model);
+                return View(AdminViews.SocialNetworkCreate, model);
             }
 
             // Parsing ignores case, so "instagram" matches Instagram. An unparsable type redirects
@@ -127,7 +129,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             await _socialFeedModelFactory.BuildAvailableSocialNetworksCollectionAsync(socialNetworkModel);
             socialNetworkModel.IsTrialVersion = false;
 
-            return View("Edit", socialNetworkModel);
+            return View(AdminViews.SocialNetworkEdit, socialNetworkModel);
         }
 
         [HttpPost]

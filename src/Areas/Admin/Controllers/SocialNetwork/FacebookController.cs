@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using ObneRia.Nop.EntitySettings.Services.EntitySettings;
 using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Framework.Areas.Admin.Controllers;
+using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
@@ -18,7 +19,7 @@ using Nop.Services.Localization;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 {
-    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+    [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
     public class FacebookController : Base7SpikesAdminController
     {
         private readonly Dictionary<SocialNetworkType, string> AccessTokenPathsForSocialNetworks = new Dictionary<SocialNetworkType, string>
@@ -95,7 +96,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                 }
             }
 
-            return PartialView("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/Areas/Admin/Views/Shared/_RedirectionPopup.cshtml");
+            return PartialView(AdminViews.SocialNetworkSharedRedirectionPopup);
         }
 
         private async Task SaveSocialNetworkSettingsNotPresentInTheModelAsync(string result, Domain.SocialNetwork socialNetwork)

@@ -7,6 +7,7 @@ using Nop.Web.Framework.Controllers;
 using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
 using System;
 using System.Collections.Generic;
@@ -32,7 +33,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
             this._workContext = workContext;
         }
 
-        [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+        [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
         public async Task<ActionResult> Authorize(string clientId, string clientSecret, int socialNetworkId)
         {
             var instagramRedirectUrl = Url.RouteUrl(
@@ -40,7 +41,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                 new { },
                 Url.ActionContext.HttpContext.Request.Scheme);
 
-            await this._genericAttributeService.SaveAttributeAsync(await _workContext.GetCurrentCustomerAsync(), "Customer.SocialNetworkId", socialNetworkId);
+            await this._genericAttributeService.SaveAttributeAsync(await _workContext.GetCurrentCustomerAsync(), Plugin.SocialNetworkIdAttributeName, socialNetworkId);
 
             var url = string.Format(
                 "https://www.instagram.com/oauth/" +
@@ -51,11 +52,11 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
             return Redirect(SocialApiClients.SocialApi.Resolve(url));
         }
 
-        [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+        [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
         public async Task<ActionResult> OAuth(string code)
         {
             var genericAttributes = await _genericAttributeService.GetAttributesForEntityAsync((await _workContext.GetCurrentCustomerAsync()).Id, "Customer");
-            var socialNetworkIdAttribute = genericAttributes.FirstOrDefault(x => x.Key.Equals("Customer.SocialNetworkId"));
+            var socialNetworkIdAttribute = genericAttributes.FirstOrDefault(x => x.Key.Equals(Plugin.SocialNetworkIdAttributeName));
 
             int socialNetworkId;
             if (socialNetworkIdAttribute != null && int.TryParse(socialNetworkIdAttribute.Value, out socialNetworkId))
@@ -115,14 +116,14 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
                     ViewBag.ErrorMessage = string.Format("An {0} error occured - {1}", content.error_type, content.error_message);
                 }
 
-                return PartialView("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/Areas/Admin/Views/Shared/_RedirectionPopup.cshtml");
+                return PartialView(AdminViews.SocialNetworkSharedRedirectionPopup);
             }
             else
             {
                 ViewBag.AuthSuccess = false;
                 ViewBag.ErrorMessage = "No social network found during authorization!";
 
-                return PartialView("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/Areas/Admin/Views/Shared/_RedirectionPopup.cshtml");
+                return PartialView(AdminViews.SocialNetworkSharedRedirectionPopup);
             }
         }
 

@@ -6,13 +6,14 @@ using Nop.Web.Framework.Controllers;
 using ObneRia.Nop.Framework.Areas.Admin.ControllerAttributes;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
+using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
 using System;
 using System.Threading.Tasks;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 {
-    [ManagePluginsAdminAuthorize("ObneRia.Nop.Plugins.SocialFeed", false)]
+    [ManagePluginsAdminAuthorize(Plugin.SystemName, false)]
     public class TwitterController : BaseController
     {
         private readonly ISocialNetworkService _socialNetworkService;
@@ -86,7 +87,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 
             await _socialNetworkService.AddOrUpdateEntitySettingsAsync(twitterSettings, socialNetworkId);
 
-            return PartialView("~/Plugins/ObneRia.Nop.Plugins.SocialFeed/Areas/Admin/Views/Shared/_RedirectionPopup.cshtml");
+            return PartialView(AdminViews.SocialNetworkSharedRedirectionPopup);
         }
     }
 }
