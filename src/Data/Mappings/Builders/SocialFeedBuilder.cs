@@ -6,11 +6,8 @@ using FluentMigrator.Builders.Create.Table;
 using Nop.Core;
 using Nop.Data;
 using Nop.Data.Mapping.Builders;
-using FluentMigrator.Builders.Create.Table;
 using LinqToDB.Mapping;
-using Nop.Core;
 using Nop.Core.Domain.Localization;
-using Nop.Data.Mapping.Builders;
 using ObneRia.Nop.Mappings.Data;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 

@@ -6,10 +6,7 @@ using FluentMigrator.Builders.Create.Table;
 using Nop.Core;
 using Nop.Data;
 using Nop.Data.Mapping.Builders;
-using FluentMigrator.Builders.Create.Table;
 using LinqToDB.Mapping;
-using Nop.Core;
-using Nop.Data.Mapping.Builders;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 
 namespace ObneRia.Nop.Plugins.SocialFeed.Data.Mappings.Builders
