@@ -1,5 +1,5 @@
 /*
- * Joins nopCommerce startup, which runs such classes in ascending Order, at 2001, but both hooks
+ * Joins the store platform's startup, which runs such classes in ascending Order, at 2001, but both hooks
  * are empty, so it adds no services or middleware.
  */
 using Microsoft.AspNetCore.Builder;

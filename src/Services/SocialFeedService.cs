@@ -1,5 +1,5 @@
 /*
- * Stores social feed records through the nopCommerce repository and publishes an entity event
+ * Stores social feed records through the store platform's repository and publishes an entity event
  * after each insert, update or delete. Feeds for a page area are found by joining feeds with the
  * widget mapping table. That join keeps only mappings whose EntityType equals the plugin's
  * constant, so mappings for other entity types sharing the table are ignored. Reads build LINQ

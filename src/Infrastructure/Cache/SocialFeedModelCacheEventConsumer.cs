@@ -1,5 +1,5 @@
 /*
- * Clears the extension's cached data whenever the records behind it change. nopCommerce publishes
+ * Clears the extension's cached data whenever the records behind it change. The store platform publishes
  * an event after each insert, update or delete of an entity, and this class handles those events
  * for social networks, social feeds and widget mappings. Each handler removes every cache entry
  * whose key starts with CachePattern, which covers the widget dictionary and all feed keys, so the

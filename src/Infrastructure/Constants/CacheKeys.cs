@@ -31,7 +31,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants
 
         /// <summary>
         /// Each property builds a new CacheKey on every read, so setting CacheTime here changes no
-        /// shared object; nopCommerce counts CacheTime in minutes, giving these feed entries three
+        /// shared object; the store platform counts CacheTime in minutes, giving these feed entries three
         /// minutes.
         /// </summary>
         public static CacheKey SocialFeedsCacheKey => new

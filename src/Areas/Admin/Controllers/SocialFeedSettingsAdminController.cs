@@ -60,7 +60,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers
             model.EnableSocialFeed = model.EnableSocialFeed &&
                 _widgetSettings.ActiveWidgetSystemNames.Contains(Plugin.SystemName);
 
-            // Scope 0 is the all-stores view in nopCommerce, where there is nothing to override,
+            // Scope 0 is the all-stores view in the store platform, where there is nothing to override,
             // so the override flags stay at their defaults.
             if (activeStoreScopeConfiguration > 0)
             {
