@@ -71,7 +71,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
                     facebookSettings.PostSource,
                 });
 
-            var facebookModel = await this._staticCacheManager.GetAsync(
+            return await this._staticCacheManager.GetAsync(
                 cacheKey,
                 async () =>
                 {
@@ -88,10 +88,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
                             // The service call runs on a thread-pool task and the result is read
                             // synchronously through Result. An exception from GetPosts, or from
                             // mapping its output, reaches the catch below.
-                            Task<FeedWrapper> feedWrapperTask = Task.Run(() => this._facebookService.GetPosts(numberOfFeeds, facebookSettings));
-                            FeedWrapper feedWrapperResult = feedWrapperTask.Result;
-
-                            facebookModelsResult = this.FillModelFromWrapper(feedWrapperResult);
+                            facebookModelsResult = this.FillModelFromWrapper(Task.Run(() => this._facebookService.GetPosts(numberOfFeeds, facebookSettings)).Result);
                         }
                         catch (Exception e)
                         {
@@ -108,8 +105,6 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
 
                     return facebookModel;
                 });
-
-            return facebookModel;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
                     instagramSettings.SortBy
                 });
 
-            var instagramModel = await this._staticCacheManager.GetAsync(
+            return await this._staticCacheManager.GetAsync(
                 cacheKey,
                 async () =>
                 {
@@ -116,8 +116,6 @@ namespace ObneRia.Nop.Plugins.SocialFeed.ModelBuilders
 
                     return instagramModel;
                 });
-
-            return instagramModel;
         }
 
         /// <summary>

@@ -92,13 +92,8 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
         /// </summary>
         private void SetSourceAndFeeds(object source, object sourceFeeds, FeedWrapper wrapper)
         {
-            var feeds = sourceFeeds.ToString();
-
-            var sourceModel = JsonConvert.DeserializeObject<Source>(source.ToString());
-            var feedsModel = JsonConvert.DeserializeObject<Feed>(feeds);
-
-            wrapper.Source = sourceModel;
-            wrapper.Feed = feedsModel;
+            wrapper.Source = JsonConvert.DeserializeObject<Source>(source.ToString());
+            wrapper.Feed = JsonConvert.DeserializeObject<Feed>(sourceFeeds.ToString());
         }
     }
 }

@@ -40,9 +40,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
 
             var jsonResponse = await response.Content.ReadAsStringAsync();
             // The body is deserialized as is. Items land in the model's data list.
-            var instagramModel = JsonConvert.DeserializeObject<InstagramMediaModel>(jsonResponse);
-
-            return instagramModel;
+            return JsonConvert.DeserializeObject<InstagramMediaModel>(jsonResponse);
         }
 
         public async Task<InstaSharp.Models.User> GetUser(Instagram instagramSettings)

@@ -62,7 +62,7 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
         {
             var pluginEntityTypeValue = Plugin.EntityType;
 
-            var selectedSocialFeeds = await (from socialFeed in this._socialFeedRepository.Table
+            return await (from socialFeed in this._socialFeedRepository.Table
                                 join widgetMapping in this._entityWidgetMappingRepository.Table on socialFeed.Id equals widgetMapping.EntityId
                                 where socialFeed.StoreId == storeId &&
                                       socialFeed.Published == true &&
@@ -70,8 +70,6 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Services
                                       widgetMapping.WidgetZone == widgetZone
                                 orderby widgetMapping.DisplayOrder
                                 select socialFeed).ToListAsync();
-
-            return selectedSocialFeeds;
         }
 
         public async Task DeleteAsync(Domain.SocialFeed socialFeed)

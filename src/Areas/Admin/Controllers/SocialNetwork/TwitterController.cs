@@ -74,16 +74,11 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Controllers.SocialNetwork
 
             await auth.CompleteAuthorizeAsync(new Uri(_webHelper.GetThisPageUrl(true)));
 
-            var credentials = auth.CredentialStore;
-            string oauthToken = credentials.OAuthToken;
-            string oauthTokenSecret = credentials.OAuthTokenSecret;
-            ulong userId = credentials.UserID;
-
             var twitterSettings = await this._socialNetworkService.GetSocialNetworkSettingsAsync<Domain.SocialNetworkSettings.Twitter>(socialNetworkId);
 
-            twitterSettings.OAuthToken = oauthToken;
-            twitterSettings.AccessToken = oauthTokenSecret;
-            twitterSettings.UserId = userId.ToString();
+            twitterSettings.OAuthToken = auth.CredentialStore.OAuthToken;
+            twitterSettings.AccessToken = auth.CredentialStore.OAuthTokenSecret;
+            twitterSettings.UserId = auth.CredentialStore.UserID.ToString();
 
             await _socialNetworkService.AddOrUpdateEntitySettingsAsync(twitterSettings, socialNetworkId);
 
