@@ -13,6 +13,7 @@ using ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Models;
 using ObneRia.Nop.Plugins.SocialFeed.Domain;
 using ObneRia.Nop.Plugins.SocialFeed.Domain.SocialNetworkSettings;
 using ObneRia.Nop.Plugins.SocialFeed.Enum;
+using ObneRia.Nop.Plugins.SocialFeed.Enum.Instagram;
 using ObneRia.Nop.Plugins.SocialFeed.Infrastructure.Constants;
 using ObneRia.Nop.Plugins.SocialFeed.Services;
 using System;
@@ -162,8 +163,8 @@ namespace ObneRia.Nop.Plugins.SocialFeed.Areas.Admin.Helpers
                     // For the Popular and User image types, any id left in the form is cleared to
                     // null before saving, so only the other image types store
                     // IdToSpecifyTheImageType.
-                    if (instagramSettings.ImageType == ObneRia.Nop.Plugins.SocialFeed.Enum.Instagram.InstagramImageType.Popular
-                        || instagramSettings.ImageType == ObneRia.Nop.Plugins.SocialFeed.Enum.Instagram.InstagramImageType.User)
+                    if (instagramSettings.ImageType == InstagramImageType.Popular
+                        || instagramSettings.ImageType == InstagramImageType.User)
                     {
                         instagramSettings.IdToSpecifyTheImageType = null;
                     }
